@@ -1,0 +1,48 @@
+using UnityEngine;
+using System.Collections;
+
+public class Highscores : MonoBehaviour
+{
+	public static string[,]  results = null; 
+	public static string location = Location.site + "com.php";
+	public int[]  columnWidth = new int[3];
+
+	void Start() {
+		// Cleared on Start so the grid shows "Loading..." until results are set.
+		results = null;
+		StartCoroutine( GetScores(20));  
+	}
+
+
+	/// <summary>
+	/// Requests the top entries from the server. The response text is never parsed here, and errors
+	/// are ignored.
+	/// </summary>
+	public static IEnumerator GetScores( int number)
+	{
+		WWWForm  form = new WWWForm();
+		        form.AddField("amount", number);
+		WWW  subm = new WWW(location + "?action=gethighscorelist", form);
+		yield return subm;
+		if (subm.error != null) // error
+		{
+		}
+	}
+
+	void OnGUI ()
+	{
+    if ( results != null) {  
+	for ( int i=0; i < results.GetLength(0); i++) {
+        float x = 0;
+        for ( int j=0; j < results.GetLength(1); j++) {
+        // The grid is drawn in 20-pixel rows, with column widths taken from columnWidth; it needs
+        // at least as many widths as result columns.
+        GUI.Box( new Rect( x, i*20, columnWidth[j], 20), results[i,j]); 
+        x += columnWidth[j];  
+      }  
+      } 
+      } else {
+      GUI.Box( new Rect(0, 0, 200, 100), "Loading...");  
+      }
+	}
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+public class PickupTarget : LevelPhase
+{
+	public GameObject pickupTarget;
+	
+	public override void Initialize()
+	{
+		SetVisible(false);
+	}
+	
+	public override void OnActivate()
+	{
+		SetVisible(true);
+	}
+	
+	/// <summary>
+	/// Deactivating destroys the target, so this phase cannot be shown again after that.
+	/// </summary>
+	public override void OnDeactivate()
+	{
+		Destroy(pickupTarget);
+	}
+	
+	void SetVisible(bool vis)
+	{
+		Renderer[] renderers = pickupTarget.GetComponentsInChildren<Renderer>();
+		foreach(Renderer r in renderers)
+		{
+			r.enabled = vis;
+		}
+		// Deactivating the object also disables its trigger while it is hidden.
+		pickupTarget.active = vis;
+	}
+}
