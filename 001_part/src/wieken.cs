@@ -1,5 +1,6 @@
 [global::System.Serializable]
 public partial class wieken : global::UnityEngine.MonoBehaviour {
+    public float speed;
     public wieken() => speed = 4f;
     /// <summary>
     /// Adds speed degrees each frame, so spin rate depends on frame rate.

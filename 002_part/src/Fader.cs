@@ -49,7 +49,7 @@ public class Fader : MonoBehaviour {
 		get {
 			if (_fadeStyle == null) {
 				_fadeStyle = new GUIStyle();
-				_fadeStyle.SetAllTextures(black);
+				Utils.SetAllTextures(_fadeStyle, black);
 			}
 			return _fadeStyle;
 		}

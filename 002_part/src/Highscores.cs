@@ -15,8 +15,8 @@ public class Highscores : MonoBehaviour
 
 
 	/// <summary>
-	/// Requests the top entries from the server. The response text is never parsed here, and errors
-	/// are ignored.
+	/// Requests the top entries from the server and fills results from the reply
+	/// {"scores":[{"rank":1,"name":"...","score":83.52},...]}; errors are ignored.
 	/// </summary>
 	public static IEnumerator GetScores( int number)
 	{
@@ -26,6 +26,16 @@ public class Highscores : MonoBehaviour
 		yield return subm;
 		if (subm.error != null) // error
 		{
+		}
+		else
+		{
+			ArrayList rows = (ArrayList)JSONReader.SearchValueForKey(SimpleJSON.JSON.JsonDecode(subm.text), "scores");
+			results = new string[rows.Count, 3];
+			for (int i = 0; i < rows.Count; i++) {
+				results[i, 0] = "" + JSONReader.SearchValueForKey(rows[i], "rank");
+				results[i, 1] = (string)JSONReader.SearchValueForKey(rows[i], "name");
+				results[i, 2] = Utils.FormatTime((float)(double)JSONReader.SearchValueForKey(rows[i], "score"));
+			}
 		}
 	}
 

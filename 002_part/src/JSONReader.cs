@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Wordnik.Json;
+using SimpleJSON;
 
 
 public class JSONReader : MonoBehaviour {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Wordnik.Json;
+using SimpleJSON;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;

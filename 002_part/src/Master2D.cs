@@ -307,7 +307,7 @@ public class Master2D : MonoBehaviour {
         {
             switch(elem.style)
             {
-                case StyleType.none: style = GUIStyle.none;break;
+                case StyleType.image: style = GUIStyle.none;break;
                 case StyleType.button: style = skin.button;break;
                 case StyleType.box: style = skin.box; break;
                 case StyleType.label: style = skin.label;break;

@@ -3,12 +3,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 
-public enum PlanType
-{
-	straightest	,
-	random		,
-}
-
 /// <summary>
 /// startTime is the distance along the route where this connection begins, not a time.
 /// </summary>
@@ -182,7 +176,7 @@ public class Route
 		}
 		float newInner = inner;
 		if(precise)
-			newInner = curve.Reparameterize(newInner);
+			newInner = curve.Reparameterize(newInner, 10);
 		Vector3 diff = curve.Derivative(newInner).normalized;
 		t.forward = diff;
 		Vector3 offset = Vector3.Cross(Vector3.up, diff) * xzOffset;

@@ -103,14 +103,14 @@ public class TableSettings{
     }
 
     /// <summary>
-    /// singular clamps the position to the last style, and repeat cycles through them. For example,
-    /// pos 5 with max 3 gives 2 under repeat and 2 under singular as well, but pos 7 gives 1 under
-    /// repeat and 2 under singular.
+    /// clamp clamps the position to the last style, and repeat cycles through them. For example,
+    /// pos 5 with max 3 gives 2 under repeat and 2 under clamp as well, but pos 7 gives 1 under
+    /// repeat and 2 under clamp.
     /// </summary>
     int Wrap(int pos, int max, StyleWrap wrap)
     {
 
-        if (wrap == StyleWrap.singular)
+        if (wrap == StyleWrap.clamp)
         {
             return Mathf.Clamp(pos,0,max-1);
         }

@@ -56,7 +56,7 @@ public class TrafficLightControl : TrafficControl
 	/// also share its colour.
 	/// </summary>
 	private bool Matches(TrafficLight tl, TrafficLightConnection tlc){
-		if(combineMode == TrafficLightCombineMode.dontCombine) 
+		if(combineMode == TrafficLightCombineMode.allSeparate) 
 			return false;
 
 		// combineOuterLanes groups connections from the same source only when neither is in lane

@@ -2,10 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
 
-public enum ViolationType {
-    zebra, redLight, rightOvertake, directions, bonus, damage, speeding, speedingHidden, pedestrianCrossing
-}
-
 public class Violation {
 
     public ViolationType type;

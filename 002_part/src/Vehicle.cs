@@ -4,19 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Random = UnityEngine.Random;
 
-public interface Vehicle
-{
-	bool braking { get; }
-
-	float currentSpeed { get; }
-
-	float currentBrakeDistance { get; }
-	
-	bool rightDirectionOn { get; }
-	
-	bool leftDirectionOn { get; }
-}
-
 #region Vehicle mode
 public class MotorEngineControl : MonoBehaviour, Vehicle
 {

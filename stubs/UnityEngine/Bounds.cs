@@ -1,0 +1,58 @@
+// Stand-in for UnityEngine.Bounds (Unity engine): only the members the game's scripts call.
+namespace UnityEngine
+{
+	/// Axis-aligned box kept as centre and extents (half the size).
+	public struct Bounds
+	{
+		Vector3 m_Center;
+		Vector3 m_Extents;
+
+		public Bounds(Vector3 center, Vector3 size)
+		{
+			m_Center = center;
+			m_Extents = size * 0.5f;
+		}
+
+		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
+		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
+		public Vector3 min { get { return m_Center - m_Extents; } }
+		public Vector3 max { get { return m_Center + m_Extents; } }
+
+		public void SetMinMax(Vector3 min, Vector3 max)
+		{
+			m_Extents = (max - min) * 0.5f;
+			m_Center = min + m_Extents;
+		}
+
+		// Mathf.Min/Max return the point when min/max is NaN, which is what a box set to
+		// (+inf, -inf) holds, so the first point taken in becomes the box.
+		public void Encapsulate(Vector3 point)
+		{
+			SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
+		}
+
+		public void Encapsulate(Bounds bounds)
+		{
+			Encapsulate(bounds.center - bounds.extents);
+			Encapsulate(bounds.center + bounds.extents);
+		}
+
+		public void Expand(Vector3 amount)
+		{
+			m_Extents = m_Extents + amount * 0.5f;
+		}
+
+		/// Faces count as inside.
+		public bool Contains(Vector3 point)
+		{
+			Vector3 lo = min, hi = max;
+			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
+		}
+
+		public override string ToString()
+		{
+			return "Center: " + m_Center + ", Extents: " + m_Extents;
+		}
+	}
+}
