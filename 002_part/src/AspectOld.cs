@@ -15,7 +15,7 @@ public class AspectOld
 		// Inside picks whichever side keeps the result within the current rect.
 		if(keep == KeepSide.inside)
 		{
-			if(newAspect > currentRect.width/currentRect.height)
+			if(newAspect < oldAspect)
 			{
 				keep = KeepSide.height;
 			}
@@ -55,17 +55,15 @@ public class AspectOld
 		switch(alignY)
 		{
 			case AspectAlign.max:
-				// Viewport Y grows upward, so aligning to max moves the origin down by the height
-				// change.
 				if(keep == KeepSide.width)
 				{
-					nY -= ((currentRect.height) - nH);
+					nY += ((currentRect.height) - nH);
 				}
 				break;
 			case AspectAlign.center:
 				if(keep == KeepSide.width)
 				{
-					nY -= ((currentRect.height) - nH)/2;
+					nY += ((currentRect.height) - nH)/2;
 				}
 				break;
 		}

@@ -177,7 +177,7 @@ public class MinimapControl : MonoBehaviour
 			List<Vector3> myPoints = a.GetDataList<Vector3>("ConnectionPoint");
 			// Sorting by angle makes consecutive points neighbouring road mouths, so each curve
 			// joins adjacent exits.
-			myPoints.Sort(new ConnectionOrdering(p0));	// sort by angle around point
+			myPoints.Sort(new ConnectionOrdering(a.transform.position));	// sort by angle around point
 			for (int i = 0; i < myPoints.Count; i++)
 			{
 				// Wraps around so the last connection point links back to the first.

@@ -273,9 +273,8 @@ public class RectSplitter {
     public static Rect ScaleWithAspect (Rect s, float desiredWidth, float desiredAspect) {
             Rect workingRect = s;
             workingRect.width = s.width * desiredWidth;
-            // Width scales with s, but the height is desiredWidth / desiredAspect directly; the
-            // result is then centred on s.
-            workingRect.height = desiredWidth/desiredAspect;
+            // The height follows the scaled width at desiredAspect; the result is centred on s.
+            workingRect.height = workingRect.width/desiredAspect;
 
             Vector2 diff = new Vector2(s.width - workingRect.width, s.height - workingRect.height) * 0.5f;
             workingRect.x += diff.x;

@@ -256,7 +256,8 @@ public class RoutePlanner : MonoBehaviour
 					float t = Vector3.Dot((conn.endLocation - conn.endControl).normalized, (conn.startControl - conn.startLocation).normalized);
 					if(t > minAngle)
 					{
-						res = ncl[i];
+						// The candidate that leads onto scope[i] (scope is ncl unless it was replaced above).
+						res = scope == ncl ? ncl[i] : ncl.Find(c => Utils.ApproximatelyEqual(c.endLocation, conn.startLocation));
 						minAngle = t;
 					}
 				}

@@ -80,12 +80,11 @@ public class Utils
     public static string FormatTime(float time)
     {
         // Example: 125.37 gives minutes 2, seconds 5 and fraction 37, which prints as "2:05.37".
-        // Only the seconds are padded to two digits.
         float minutes = Mathf.Floor(time / 60);
         float seconds = Mathf.Floor(time % 60);
         float fraction = Mathf.Floor((time - Mathf.Floor(time)) * 100);
 
-        return minutes + ":" + seconds.ToString("00") + "." + fraction;
+        return minutes + ":" + seconds.ToString("00") + "." + fraction.ToString("00");
     }
 
     public static string FormatMoney(float amount)

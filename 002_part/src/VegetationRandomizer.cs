@@ -24,7 +24,7 @@ public class VegetationRandomizer : MonoBehaviour {
         this.gameObject.isStatic = false;
 
         // Sets a random Y rotation and keeps the X and Z angles.
-        float angle = Random.Range(0, 259);
+        float angle = Random.Range(0f, 360f);
         Vector3 rot = transform.rotation.eulerAngles;
         rot.y = angle;
         transform.rotation = Quaternion.Euler(rot);

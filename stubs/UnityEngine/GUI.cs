@@ -89,37 +89,15 @@ namespace UnityEngine
 		public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, new GUIContent(text), style); }
 		public static bool Button(Rect position, Texture image, GUIStyle style) { return Button(position, new GUIContent(image), style); }
 		/// <summary>True on the mouse-up inside the rect that follows a mouse-down inside it.</summary>
-		public static bool Button(Rect position, GUIContent content, GUIStyle style)
-		{
-			int id = GUIState.ControlID();
-			Event e = Event.current;
-			if (e == null) return false;
-			switch (e.type)
-			{
-				case EventType.MouseDown:
-					if (enabled && position.Contains(e.mousePosition)) { GUIState.hotControl = id; e.Use(); }
-					break;
-				case EventType.MouseUp:
-					if (GUIState.hotControl == id)
-					{
-						GUIState.hotControl = 0;
-						e.Use();
-						return enabled && position.Contains(e.mousePosition);
-					}
-					break;
-				case EventType.Repaint:
-					GUIState.Record("button", position, content, style);
-					break;
-			}
-			return false;
-		}
+		public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Press(position, content, style, false); }
 
 		public static bool RepeatButton(Rect position, string text) { return RepeatButton(position, new GUIContent(text), skin.button); }
 		public static bool RepeatButton(Rect position, GUIContent content) { return RepeatButton(position, content, skin.button); }
 		public static bool RepeatButton(Rect position, string text, GUIStyle style) { return RepeatButton(position, new GUIContent(text), style); }
-		/// <summary>True on each Repaint while the mouse button that went down inside the rect is held there,
-		/// and on its release inside.</summary>
-		public static bool RepeatButton(Rect position, GUIContent content, GUIStyle style)
+		/// <summary>Also true on each Repaint while the mouse button that went down inside the rect is held there.</summary>
+		public static bool RepeatButton(Rect position, GUIContent content, GUIStyle style) { return Press(position, content, style, true); }
+
+		static bool Press(Rect position, GUIContent content, GUIStyle style, bool repeat)
 		{
 			int id = GUIState.ControlID();
 			Event e = Event.current;
@@ -139,36 +117,9 @@ namespace UnityEngine
 					break;
 				case EventType.Repaint:
 					GUIState.Record("button", position, content, style);
-					return enabled && GUIState.hotControl == id && position.Contains(e.mousePosition);
+					return repeat && enabled && GUIState.hotControl == id && position.Contains(e.mousePosition);
 			}
 			return false;
-		}
-
-		public static bool Toggle(Rect position, bool value, string text) { return Toggle(position, value, new GUIContent(text), skin.toggle); }
-		/// <summary>The value, flipped by a click (mouse down and up inside the rect).</summary>
-		public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style)
-		{
-			int id = GUIState.ControlID();
-			Event e = Event.current;
-			if (e == null) return value;
-			switch (e.type)
-			{
-				case EventType.MouseDown:
-					if (enabled && position.Contains(e.mousePosition)) { GUIState.hotControl = id; e.Use(); }
-					break;
-				case EventType.MouseUp:
-					if (GUIState.hotControl == id)
-					{
-						GUIState.hotControl = 0;
-						e.Use();
-						if (enabled && position.Contains(e.mousePosition)) value = !value;
-					}
-					break;
-				case EventType.Repaint:
-					GUIState.Record("toggle", position, new GUIContent((value ? "[x] " : "[ ] ") + content.Shown()), style);
-					break;
-			}
-			return value;
 		}
 
 		public static string TextField(Rect position, string text) { return TextField(position, text, skin.textField); }
@@ -219,7 +170,6 @@ namespace UnityEngine
 		/// <summary>The name of the control with keyboard focus, or "" when it has none.</summary>
 		public static string GetNameOfFocusedControl() { return GUIState.NameOf(GUIState.keyboardControl); }
 		/// <summary>Gives keyboard focus to the named control (no control: nothing has focus).</summary>
-		public static void FocusControl(string name) { GUIState.keyboardControl = GUIState.IdOf(name); }
 
 		// ------------------------------------------------ scroll views
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect)
