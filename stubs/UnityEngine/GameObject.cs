@@ -66,6 +66,7 @@ namespace UnityEngine
 		Component AddComponentRaw(Type t)
 		{
 			Component c = (Component)Activator.CreateInstance(t, true);
+			FillSerialized(c, 0);
 			AttachRaw(c);
 			return c;
 		}

@@ -260,9 +260,9 @@ namespace UnityEngine
 			m_Point = point; m_Normal = normal; m_Distance = distance; m_Collider = collider;
 		}
 
-		public Vector3 point { get { return m_Point; } set { m_Point = value; } }
-		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-		public float distance { get { return m_Distance; } set { m_Distance = value; } }
+		public Vector3 point { get { return m_Point; } }
+		public Vector3 normal { get { return m_Normal; } }
+		public float distance { get { return m_Distance; } }
 		public Collider collider { get { return m_Collider; } }
 		public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
 		/// <summary>As in Unity: the rigidbody's transform when the collider belongs to one, else the collider's.</summary>

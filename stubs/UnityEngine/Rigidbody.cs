@@ -45,7 +45,6 @@ namespace UnityEngine
 		public Vector3 worldCenterOfMass { get { return transform.position + transform.rotation * centerOfMass; } }
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddLinear(force, mode); }
-		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddLinear(new Vector3(x, y, z), mode); }
 		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddLinear(transform.rotation * force, mode); }
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { AddAngular(torque, mode); }
 		public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { AddAngular(transform.rotation * torque, mode); }
