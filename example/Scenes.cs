@@ -75,6 +75,14 @@ public static partial class Scenes
 	{
 		return new Texture2D(width, height) { name = name };
 	}
+	/// <summary>Blank art that is solid everywhere (for pixel-exact mouse-over tests).</summary>
+	static Texture2D Opaque(Texture2D art)
+	{
+		Color[] solid = new Color[art.width * art.height];
+		for (int i = 0; i < solid.Length; i++) solid[i] = Color.white;
+		art.SetPixels(solid);
+		return art;
+	}
 	static AudioClip Clip(string name, float length = 1f) { return new AudioClip(name, length); }
 
 	/// <summary>The game skin with the named text styles the screens look up.</summary>

@@ -351,7 +351,7 @@ public class ButtonManager : MonoBehaviour {
 	void GetClosestButton() {
 		foreach (ButtonInfo info in currentButtons) {
 			// Input.mousePosition has y from the bottom while GUI rects have y from the top.
-			if (info.rect.Contains(Input.mousePosition) ) {
+			if (info.rect.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y)) ) {
 				_activeButton = info.name;
 				return;
 			}

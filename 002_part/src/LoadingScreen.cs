@@ -4,7 +4,7 @@ using System.Collections;
 public class LoadingScreen : MonoBehaviour
 {
 
-    public string nextLevelName = "_MissionSelect";
+    public string nextLevelName = "03_MissionSelect";
     float minLoadingTime = 0.5f;
 
     public Texture2D barFG;

@@ -112,7 +112,7 @@ public class MissionSelect : MonoBehaviour
 	/// "_bcar" is stored. After that, cars are unlocked silently each time this screen loads.
 	/// </summary>
 	void UnlockCar() {
-		if(!EncryptedPrefs.GetBool("_bcar")) {
+		if(!EncryptedPrefs.GetBool("_bcar", false)) {
 			Debug.Log("This car was just unlocked!");
 			GameEventSender.SendEvent(GameEvent.misc, "unlockedcar");
 			justUnlocked = true;

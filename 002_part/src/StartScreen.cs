@@ -67,7 +67,7 @@ public class StartScreen : MonoBehaviour
 	
 	IEnumerator FadeOutAndGo(){
 		yield return Fader.FadeOut(0.4f);
-		Application.LoadLevel("_Level_Uitwerking");
+		Application.LoadLevel("05_Level_Uitwerking");
 	}
 	
 	private void OnGUI()
@@ -81,7 +81,7 @@ public class StartScreen : MonoBehaviour
 				
 		/// find uitwerking level and wait until finished
 		
-		if(Application.CanStreamedLevelBeLoaded("_Level_Uitwerking")){
+		if(Application.CanStreamedLevelBeLoaded("05_Level_Uitwerking")){
 			startRect = RectSplitter.Scale(startRect, 0.74f, 0.5f);
 			if(startRect.Contains(Event.current.mousePosition)){
 				GUIUtility.ScaleAroundPivot(new Vector2(1.1f, 1.1f), new Vector2(startRect.x + startRect.width/2f, startRect.y + startRect.height/2f));
@@ -99,7 +99,7 @@ public class StartScreen : MonoBehaviour
 			GUI.Box(caption, "Het spel wordt geladen...", shadow);
 			GUI.Box(caption, "Het spel wordt geladen...", text);
 			GUI.DrawTexture(startRect, progressOut);
-			startRect.width *= Application.GetStreamProgressForLevel("_Level_Uitwerking");
+			startRect.width *= Application.GetStreamProgressForLevel("05_Level_Uitwerking");
 			GUI.DrawTexture(startRect, progressIn);
 		}
 		

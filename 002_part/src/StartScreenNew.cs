@@ -67,7 +67,7 @@ public class StartScreenNew : MonoBehaviour {
 
 		// The clip is stored and played when there is no error, and also when the error is set but
 		// a clip still came back.
-		if (www.error == null || www.oggVorbis == null) {
+		if (www.error == null || www.oggVorbis != null) {
 			musicCache[musicName] = www.oggVorbis as AudioClip;
 			musicLinks[musicName] = AudioManager.PlayClip(musicCache[musicName], 1);
 		}
@@ -83,7 +83,7 @@ public class StartScreenNew : MonoBehaviour {
 		//give a frame to finish off the vid.
 		yield return 1;
 
-		Application.LoadLevel("_MissionSelect");
+		Application.LoadLevel("03_MissionSelect");
 	}
 
 	IEnumerator StartMovie() {
@@ -139,7 +139,7 @@ public class StartScreenNew : MonoBehaviour {
 
 		// The start button only appears once the next level has streamed in; until then a bar
 		// shows load progress.
-		if(Application.CanStreamedLevelBeLoaded("_MissionSelect")) {
+		if(Application.CanStreamedLevelBeLoaded("03_MissionSelect")) {
 			if(!fading) {
 				fading = true;
 			}
@@ -151,7 +151,7 @@ public class StartScreenNew : MonoBehaviour {
 			var rect = Master2D.Rectangle("PROGRESSBAR");
 			GUI.Box(rect, "", progressOut);
 			// Progress runs 0 to 1, so the inner bar's width scales to the outer box.
-			rect.width *= Application.GetStreamProgressForLevel("_MissionSelect");
+			rect.width *= Application.GetStreamProgressForLevel("03_MissionSelect");
 			GUI.DrawTexture(rect, progressIn);
 		}
 

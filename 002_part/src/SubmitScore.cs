@@ -138,7 +138,7 @@ public class SubmitScore : MonoBehaviour
 		form.AddField("score", _score);
 		form.AddField("email", _email);
 		form.AddField("slagzin", _slagzin);
-		form.AddField("val", MakeHash(key, GameOver.total, playerName));
+		form.AddField("val", MakeHash(key, GameOver.total, _username));
 		form.AddField("missionid", _missionID);
 		Debug.Log("Submitting to '" + myurl + "'");
 		gezeik += "Submitting to '" + myurl + "'\n";
