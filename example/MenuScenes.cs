@@ -120,8 +120,8 @@ public static partial class Scenes
 			s.missionDescriptions = missions;
 			s.cars = new List<PlayerCar>
 			{
-				new PlayerCar { ID = "PUNTO", screenName = "Punto", icon_ACTIVE = Art("PUNTO_ACTIVE"), icon_ROLLOVER = Art("PUNTO_ROLLOVER"), icon_INACTIVE = Art("PUNTO_INACTIVE") },
-				new PlayerCar { ID = "MCLAREN", screenName = "McLaren", icon_ACTIVE = Art("MCLAREN_ACTIVE"), icon_ROLLOVER = Art("MCLAREN_ROLLOVER"), icon_INACTIVE = Art("MCLAREN_INACTIVE"), locked = true },
+				new PlayerCar { ID = "PUNTO", screenName = "Punto", icon_ACTIVE = Art("PUNTO_ACTIVE"), icon_ROLLOVER = Art("PUNTO_ROLLOVER"), icon_INACTIVE = Art("PUNTO_INACTIVE"), prefab = CarPrefab("PUNTO") },
+				new PlayerCar { ID = "MCLAREN", screenName = "McLaren", icon_ACTIVE = Art("MCLAREN_ACTIVE"), icon_ROLLOVER = Art("MCLAREN_ROLLOVER"), icon_INACTIVE = Art("MCLAREN_INACTIVE"), locked = true, prefab = CarPrefab("MCLAREN") },
 			};
 			s.logoAlphaIn = new AlphaAnimation();
 			s.boxAlphaTween = new AlphaAnimation();

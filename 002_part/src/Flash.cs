@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// Speed camera that flashes when the player passes it at least 7 over the allowed speed.
@@ -23,15 +24,17 @@ public class Flash : MonoBehaviour {
         violin = (TrafficViolations)player.GetComponent(typeof(TrafficViolations));
     }
 
-    void DoFlash(float speed) {
+    IEnumerator DoFlash(float speed) {
         // Records at most one violation per gracePeriod seconds.
         if (Time.time - lastFlash > gracePeriod) {
             lastFlash = Time.time;
             Fader.color = Color.white;
             Fader.Clear();
-            Fader.FlashTo(0.5f, 0.1f);
+            Coroutine flash = Fader.FlashTo(0.5f, 0.1f);
             violin.Add(new Violation(ViolationType.speeding, speed));
             AudioManager.PlayClip(flashSound, 1f, playerT);
+            yield return flash;
+            Fader.color = Color.black;
         }
     }
 
@@ -40,7 +43,7 @@ public class Flash : MonoBehaviour {
         // Fires only when the player is within range, in front of the camera and heading the same
         // general way.
         if (vec.magnitude < flashDistance && player.currentSpeed - player.allowedSpeed >= 7f && Vector3.Dot(vec, me.forward) >= 0f && Vector3.Dot(playerT.forward, me.forward) >= 0f) {
-            DoFlash(player.currentSpeed - player.allowedSpeed);
+            StartCoroutine(DoFlash(player.currentSpeed - player.allowedSpeed));
         }
     }
 }

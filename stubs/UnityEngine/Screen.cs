@@ -14,7 +14,8 @@ namespace UnityEngine
 		public static int width { get { return _width; } }
 		public static int height { get { return _height; } }
 		public static bool fullScreen { get { return _fullScreen; } set { SetResolution(_width, _height, value); } }
-		public static Resolution currentResolution { get { return resolutions[resolutions.Length - 1]; } }
+		/// <summary>The desktop's mode in a window (the last of resolutions); the screen's own mode in full screen.</summary>
+		public static Resolution currentResolution { get { return _fullScreen ? new Resolution { width = _width, height = _height } : resolutions[resolutions.Length - 1]; } }
 
 		internal static void Reset()
 		{
