@@ -20,7 +20,7 @@ public static class Program
 		Engine.Frame();
 		Print();
 		string line;
-		while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
+		while ((line = Console.ReadLine()) != null)
 		{
 			line = line.Trim();
 			if (line.Length == 0 || line.StartsWith("#")) continue;

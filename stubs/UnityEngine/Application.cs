@@ -16,7 +16,6 @@ namespace UnityEngine
 		public static string unityVersion { get { return "4.x stand-in"; } }
 		public static int loadedLevel { get { return Engine.loadedLevel; } }
 		public static string loadedLevelName { get { return Engine.loadedLevelName; } }
-		public static int levelCount { get { return Engine.sceneCount; } }
 
 		internal static void Reset() { platform = RuntimePlatform.WindowsWebPlayer; dataPath = ""; absoluteURL = ""; }
 
@@ -40,7 +39,6 @@ namespace UnityEngine
 			Engine.externalCalls.Add(call);
 			Engine.output("[ExternalCall] " + call);
 		}
-		public static void Quit() { Engine.quitRequested = true; }
 	}
 
 	public enum RuntimePlatform

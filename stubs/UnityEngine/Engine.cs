@@ -23,7 +23,6 @@ namespace UnityEngine
 		internal static List<ScreenItem> drawing;
 		/// <summary>Objects created while this is set are prefab assets: not in the scene, never awoken.</summary>
 		public static bool buildingPrefab;
-		public static bool quitRequested;
 
 		static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
@@ -32,7 +31,7 @@ namespace UnityEngine
 		static List<Component> deferredAwake;
 		static int pendingLoad = -1;
 
-		internal static float time, deltaTime, fixedTime, realtime, levelLoadTime;
+		internal static float time, deltaTime, fixedTime, realtime;
 		internal static int frameCount;
 		internal static bool inFixedUpdate;
 		internal static int loadedLevel = -1;
@@ -47,8 +46,8 @@ namespace UnityEngine
 			foreach (GameObject go in objects.ToArray()) DestroyNow(go);
 			objects.Clear(); scenes.Clear(); toDestroy.Clear(); invokes.Clear(); errors.Clear(); externalCalls.Clear();
 			screen = new List<ScreenItem>();
-			deferredAwake = null; pendingLoad = -1; buildingPrefab = false; quitRequested = false;
-			time = deltaTime = fixedTime = realtime = levelLoadTime = 0f; frameCount = 0; loadedLevel = -1; loadedLevelName = "";
+			deferredAwake = null; pendingLoad = -1; buildingPrefab = false;
+			time = deltaTime = fixedTime = realtime = 0f; frameCount = 0; loadedLevel = -1; loadedLevelName = "";
 			Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f;
 			Input.Reset();
 			GUIState.Reset();
@@ -77,7 +76,7 @@ namespace UnityEngine
 		public static void Run(float seconds)
 		{
 			int frames = Mathf.Max(1, Mathf.RoundToInt(seconds / FrameStep));
-			for (int i = 0; i < frames && !quitRequested; i++) Frame();
+			for (int i = 0; i < frames; i++) Frame();
 		}
 
 		/// <summary>One frame of the player loop.</summary>
@@ -246,7 +245,6 @@ namespace UnityEngine
 			toDestroy.RemoveAll(p => p.Key.destroyed);
 			loadedLevel = index;
 			loadedLevelName = scenes[index].Key;
-			levelLoadTime = time;
 			output("[scene] " + loadedLevelName);
 			deferredAwake = new List<Component>();
 			try { scenes[index].Value(); }

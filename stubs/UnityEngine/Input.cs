@@ -8,10 +8,10 @@ namespace UnityEngine
 {
 	public static class Input
 	{
-		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
-		static readonly HashSet<string> buttons = new HashSet<string>(), buttonsDown = new HashSet<string>(), buttonsUp = new HashSet<string>();
+		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
+		static readonly HashSet<string> buttonsDown = new HashSet<string>(), buttonsUp = new HashSet<string>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-		static readonly bool[] mouse = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
+		static readonly bool[] mouse = new bool[3], mouseDown = new bool[3];
 		static readonly List<Event> events = new List<Event>();
 		static readonly List<KeyCode> releaseNext = new List<KeyCode>();
 		static readonly List<string> releaseButtonsNext = new List<string>();
@@ -20,9 +20,9 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			keys.Clear(); keysDown.Clear(); keysUp.Clear(); buttons.Clear(); buttonsDown.Clear(); buttonsUp.Clear(); axes.Clear();
+			keys.Clear(); keysDown.Clear(); buttonsDown.Clear(); buttonsUp.Clear(); axes.Clear();
 			events.Clear(); releaseNext.Clear(); releaseButtonsNext.Clear(); releaseMouseNext = -1;
-			for (int i = 0; i < 3; i++) mouse[i] = mouseDown[i] = mouseUp[i] = false;
+			for (int i = 0; i < 3; i++) mouse[i] = mouseDown[i] = false;
 			_mousePosition = Vector3.zero;
 		}
 		internal static List<Event> TakeEvents()
@@ -33,17 +33,17 @@ namespace UnityEngine
 		}
 		internal static void EndFrame()
 		{
-			keysDown.Clear(); keysUp.Clear(); buttonsDown.Clear(); buttonsUp.Clear();
-			for (int i = 0; i < 3; i++) mouseDown[i] = mouseUp[i] = false;
-			foreach (KeyCode k in releaseNext) { keys.Remove(k); keysUp.Add(k); events.Add(new Event(EventType.KeyUp) { keyCode = k }); }
+			keysDown.Clear(); buttonsDown.Clear(); buttonsUp.Clear();
+			for (int i = 0; i < 3; i++) mouseDown[i] = false;
+			foreach (KeyCode k in releaseNext) { keys.Remove(k); events.Add(new Event(EventType.KeyUp) { keyCode = k }); }
 			releaseNext.Clear();
-			foreach (string b in releaseButtonsNext) { buttons.Remove(b); buttonsUp.Add(b); }
+			foreach (string b in releaseButtonsNext) buttonsUp.Add(b);
 			releaseButtonsNext.Clear();
 			if (releaseMouseNext >= 0)
 			{
 				int b = releaseMouseNext;
 				releaseMouseNext = -1;
-				mouse[b] = false; mouseUp[b] = true;
+				mouse[b] = false;
 				events.Add(new Event(EventType.MouseUp) { button = b, mousePosition = GUIMouse() });
 			}
 		}
@@ -60,14 +60,6 @@ namespace UnityEngine
 			events.Add(new Event(EventType.MouseDown) { button = button, mousePosition = GUIMouse() });
 			releaseMouseNext = button;
 		}
-		/// <summary>The host holds a mouse button down or lets it go.</summary>
-		public static void HostHoldMouse(int button, bool down)
-		{
-			if (mouse[button] == down) return;
-			mouse[button] = down;
-			if (down) mouseDown[button] = true; else mouseUp[button] = true;
-			events.Add(new Event(down ? EventType.MouseDown : EventType.MouseUp) { button = button, mousePosition = GUIMouse() });
-		}
 		/// <summary>The host presses and releases a key (down this frame, up the next).</summary>
 		public static void HostKey(KeyCode key, char character = '\0')
 		{
@@ -82,22 +74,17 @@ namespace UnityEngine
 				events.Add(new Event(EventType.KeyDown) { keyCode = KeyCode.None, character = ch });
 		}
 		/// <summary>The host presses a named button for one frame.</summary>
-		public static void HostButton(string name) { buttons.Add(name); buttonsDown.Add(name); releaseButtonsNext.Add(name); }
+		public static void HostButton(string name) { buttonsDown.Add(name); releaseButtonsNext.Add(name); }
 		/// <summary>The host holds an axis at a value until it sets another.</summary>
 		public static void HostAxis(string name, float value) { axes[name] = Mathf.Clamp(value, -1f, 1f); }
 
 		// ------------------------------------------------ what the game reads
 		public static Vector3 mousePosition { get { return _mousePosition; } }
-		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
-		public static bool GetButton(string name) { return buttons.Contains(name); }
 		public static bool GetButtonDown(string name) { return buttonsDown.Contains(name); }
 		public static bool GetButtonUp(string name) { return buttonsUp.Contains(name); }
 		public static bool GetMouseButton(int button) { return mouse[button]; }
 		public static bool GetMouseButtonDown(int button) { return mouseDown[button]; }
-		public static bool GetMouseButtonUp(int button) { return mouseUp[button]; }
-		public static bool anyKey { get { return keys.Count > 0 || buttons.Count > 0 || mouse[0] || mouse[1] || mouse[2]; } }
 		public static bool anyKeyDown { get { return keysDown.Count > 0 || buttonsDown.Count > 0 || mouseDown[0] || mouseDown[1] || mouseDown[2]; } }
 		public static float GetAxis(string name) { return GetAxisRaw(name); }
 		public static float GetAxisRaw(string name)
@@ -122,8 +109,6 @@ namespace UnityEngine
 		public Event() { }
 		public Event(EventType type) { this.type = type; mousePosition = current != null ? current.mousePosition : new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y); }
 		public void Use() { if (type != EventType.Repaint && type != EventType.Layout) type = EventType.Used; }
-		public bool isMouse { get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseDrag || type == EventType.MouseMove; } }
-		public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
 	}
 
 	public enum EventType

@@ -30,11 +30,9 @@ namespace UnityEngine
 
 		public float mass { get { return m_Mass; } set { m_Mass = value; } }
 		public float drag { get { return m_Drag; } set { m_Drag = value; } }
-		public float angularDrag { get { return m_AngularDrag; } set { m_AngularDrag = value; } }
 		public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
 		public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
 		public Vector3 velocity { get { return _velocity; } set { _velocity = value; } }
-		public Vector3 angularVelocity { get { return _angularVelocity; } set { _angularVelocity = value; } }
 
 		/// <summary>Local to the body (its position and rotation, not its scale); by default the colliders' centre.</summary>
 		public Vector3 centerOfMass
@@ -44,9 +42,6 @@ namespace UnityEngine
 		}
 		public Vector3 worldCenterOfMass { get { return transform.position + transform.rotation * centerOfMass; } }
 
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddLinear(force, mode); }
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddLinear(transform.rotation * force, mode); }
-		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { AddAngular(torque, mode); }
 		public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { AddAngular(transform.rotation * torque, mode); }
 		public void AddRelativeTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddRelativeTorque(new Vector3(x, y, z), mode); }
 		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)

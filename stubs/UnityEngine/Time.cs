@@ -10,7 +10,6 @@ namespace UnityEngine
 		public static float deltaTime { get { return Engine.inFixedUpdate ? fixedDeltaTime : Engine.deltaTime; } }
 		public static float fixedTime { get { return Engine.fixedTime; } }
 		public static float realtimeSinceStartup { get { return Engine.realtime; } }
-		public static float timeSinceLevelLoad { get { return Engine.time - Engine.levelLoadTime; } }
 		public static int frameCount { get { return Engine.frameCount; } }
 	}
 }
