@@ -83,12 +83,14 @@ public class AIAudioEffects : MonoBehaviour {
         if (horn != null && Time.time - PickupBase.mostRecentStartTime > 3f) {
             if (master.waiting) {
                 if (!running) {
-                    StartCoroutine(Honk());
+                    StartCoroutine("Honk");
                 }
             }
             else if (running) {
-                // Stops every coroutine on this component, including a pending honk.
-                StopAllCoroutines();
+                // Stops only a pending honk (started by name for this), so it can honk again and the brake
+                // sounds play on.
+                StopCoroutine("Honk");
+                running = false;
             }
         }
     }

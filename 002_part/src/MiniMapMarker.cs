@@ -55,7 +55,7 @@ public class MiniMapMarker : MonoBehaviour
 
 	/// <summary>
 	/// currentTexture is one field shared by all markers, so it records whichever marker was set
-	/// last, not the texture of the marker being tested.
+	/// last; each marker's own texture is read from its material.
 	/// </summary>
 	void SetTexture(Marker m, Texture2D t)
 	{
@@ -163,14 +163,14 @@ public class MiniMapMarker : MonoBehaviour
 			{
 				// Off-map markers are rotated to point in the target's direction.
 				m.mark.transform.localRotation = Quaternion.Euler(0,0, Utils.FullAngle(minimapPos, Vector3.up, -Vector3.right));
-				if (currentTexture != pointer)
+				if (m.mark.renderer.material.mainTexture != pointer)
 				{
 					SetTexture(m, pointer);
 				}
 			}
 			else
 			{
-				if (currentTexture != indicator)
+				if (m.mark.renderer.material.mainTexture != indicator)
 				{
 					SetTexture(m, indicator);
 				}
