@@ -150,8 +150,8 @@ public static partial class Scenes
 
 		Master("digital_KM", "digital_Brake", "digital_TimeLabel", "digital_Time", "digital_Mission", "yellow_pauseTitle", "statictext_white", "white_topLeft", "statictext_yellow");
 		Buttons();
-		LevelMissions();
 		LevelTraffic();
+		LevelMissions();
 	}
 
 	/// <summary>The player car of 03_MissionSelect's car list (PUNTO, or the faster MCLAREN).</summary>

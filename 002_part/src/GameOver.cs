@@ -243,7 +243,7 @@ public class GameOver : MonoBehaviour
 		// Centres the rows in an eight-row table, with each summary using two rows (text plus
 		// separator). The start is kept even. For example 3 summaries give 2, while 1 summary
 		// gives 3, which becomes 4.
-		int emptyOffset = (int)Mathf.Floor((8 - summaries.Count) / 2);
+		int emptyOffset = Mathf.Max(0, (8 - 2 * summaries.Count) / 2);
 		if (emptyOffset % 2 == 1)
 		{
 			emptyOffset += 1;

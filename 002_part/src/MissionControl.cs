@@ -30,13 +30,15 @@ public class MissionControl : LevelPhase
 	public static string currentGoalDescription	= string.Empty;
 	
 	/// <summary>
-	/// Reading this also overwrites the stored duration with the time elapsed so far.
+	/// While the timer runs, reading this also overwrites the stored duration with the time elapsed
+	/// so far; once stopped it keeps the duration StopMissionTimer stored.
 	/// </summary>
 	public static float missionTime
 	{
 		get
 		{
-			missionDuration = Time.time - missionStartTime;
+			if(missionEndTime < missionStartTime)
+				missionDuration = Time.time - missionStartTime;
 			return missionDuration;
 		}
 	}
@@ -90,6 +92,7 @@ public class MissionControl : LevelPhase
 	public static void StartMissionTimer()
 	{
 		missionStartTime = Time.time;
+		missionEndTime = 0f;
 	}
 	
 	public static void StopMissionTimer()

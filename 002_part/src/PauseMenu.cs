@@ -221,6 +221,7 @@ public class PauseMenu : MonoBehaviour {
 			if(Input.anyKeyDown) break;
 		}
 		SetPause(false);
+		currentQuestion = null;
 
 		startTime = Time.realtimeSinceStartup;
 		while(Time.realtimeSinceStartup - startTime < duration) {

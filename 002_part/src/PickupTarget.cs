@@ -24,12 +24,13 @@ public class PickupTarget : LevelPhase
 	
 	void SetVisible(bool vis)
 	{
+		// Deactivating the object also disables its trigger while it is hidden; it is activated
+		// first, as the renderers of an inactive object are not found.
+		pickupTarget.active = vis;
 		Renderer[] renderers = pickupTarget.GetComponentsInChildren<Renderer>();
 		foreach(Renderer r in renderers)
 		{
 			r.enabled = vis;
 		}
-		// Deactivating the object also disables its trigger while it is hidden.
-		pickupTarget.active = vis;
 	}
 }

@@ -7,6 +7,8 @@ public class Victory : PickupBase
 		// Needs MissionControl to have found a mission, otherwise currentMission is null here.
 		MissionControl.currentMission.completed = true;
 		MissionControl.currentMission.success = true;
+		MissionControl.StopMissionTimer();
+		MissionControl.currentMissionCompleted = MissionControl.currentMissionSuccess = true;
 		
 		Application.ExternalCall("pageTracker._trackEvent", "mission", "end", MissionControl.currentMission.missionName, 0);
 		
