@@ -280,8 +280,7 @@ public class GameOver : MonoBehaviour
 			iconRect.x += iconDx;
 			float iconDy = (iconRect.height - icon.height) / 2.0f;
 			iconRect.height = icon.height;
-			// Subtracting iconDy moves the icon up rather than centring it vertically.
-			iconRect.y -= iconDy;
+			iconRect.y += iconDy;
 			GUI.DrawTexture(iconRect, icon);
 
 			GUIStyle valueStyle = bonus ? GUIStyles.GetStyle("statictext_green_15") : GUIStyles.GetStyle("statictext_red_15");

@@ -206,6 +206,7 @@ public class MenuTests : EngineTest
 		Mission saved = new Mission { missionName = "Bruid" };
 		Assert.Equal(GameOver.missionTime, saved.result, 3);
 		Assert.Equal(400f, saved.money);
+		Assert.Equal(Item("Je had de kennisvraag goed!").rect.center.y, Item("bonus").rect.center.y, 1);
 		Command("click SUBMITBUTTON");
 		Engine.Run(1f);
 		Assert.Equal("07_SubmitScore", Scene);
