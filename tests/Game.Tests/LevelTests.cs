@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -12,20 +10,11 @@ public class LevelTests : EngineTest, IDisposable
 
 	public LevelTests()
 	{
-		Program.Setup(site.Url, prefsFile);
-		typeof(Languages).GetField("runCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
-		((IDictionary)typeof(Languages).GetField("translators", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-		MissionSelect.currentMissionDescription = null;
-		MissionSelect.selectedCar = null;
-		MissionControl.gameStarted = false;
-		MissionControl.inProgress = true;
-		PauseMenu.paused = false;
-		Fader.color = Color.black;
+		StartGame(site.Url);
 	}
 
 	public new void Dispose()
 	{
-		GameOver.skipToMain = false;
 		base.Dispose();
 		site.Dispose();
 	}

@@ -1,7 +1,5 @@
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -13,17 +11,7 @@ public class MenuTests : EngineTest
 	/// <summary>Starts the game as the host does, at a scene, with the game's statics as in a fresh session.</summary>
 	void Start(string site, string scene)
 	{
-		Program.Setup(site, prefsFile);
-		Highscores.location = Location.site + "com.php";
-		Highscores.results = null;
-		StartScreenNew.first = true;
-		StartScreenNew.musicCache.Clear();
-		MissionSelect.currentMissionDescription = null;
-		GameEventSender.Reset();
-		ButtonManager.activeButton = null;
-		Master2D.disableMouse = false;
-		typeof(Languages).GetField("runCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
-		((IDictionary)typeof(Languages).GetField("translators", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+		StartGame(site);
 		Engine.LoadScene(scene);
 	}
 

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -13,21 +12,11 @@ public class MissionTests : EngineTest, IDisposable
 
 	public MissionTests()
 	{
-		Program.Setup(site.Url, prefsFile);
-		Highscores.location = Location.site + "com.php";
-		UnityEngine.Random.seed = 1;
-		typeof(Languages).GetField("runCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
-		((IDictionary)typeof(Languages).GetField("translators", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-		MissionSelect.selectedCar = null;
-		MissionControl.gameStarted = false;
-		MissionControl.inProgress = true;
-		PauseMenu.paused = false;
-		Fader.color = Color.black;
+		StartGame(site.Url);
 	}
 
 	public new void Dispose()
 	{
-		GameOver.skipToMain = false;
 		base.Dispose();
 		site.Dispose();
 	}

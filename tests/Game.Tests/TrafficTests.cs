@@ -6,18 +6,10 @@ using Xunit;
 /// <summary>The level's road network, intersections, traffic and minimap (L12-L16, L18, E1, E2) as the host assembles them.</summary>
 public class TrafficTests : EngineTest
 {
-	public TrafficTests()
-	{
-		MissionSelect.currentMissionDescription = null;
-		MissionSelect.selectedCar = null;
-		PauseMenu.paused = false;
-	}
-
 	/// <summary>Enters the level, presses Start and puts the car in the middle street's northbound lane at the origin.</summary>
 	Transform Enter()
 	{
-		UnityEngine.Random.seed = 1;
-		Program.Setup("http://127.0.0.1:9/", prefsFile);
+		StartGame("http://127.0.0.1:9/");
 		Engine.LoadScene("05_Level_Uitwerking");
 		for (int i = 0; i < 100 && !PauseMenu.paused; i++) Engine.Frame();
 		Program.Command("click STARTBUTTON");
