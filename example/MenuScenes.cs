@@ -71,8 +71,6 @@ public static partial class Scenes
 		Add<LoadingScreen>(Obj("LoadingScreen"), s =>
 		{
 			s.voiture = Obj("Voiture").transform;
-			s.logoAlphaIn = new AlphaAnimation();
-			s.buttonFly = new FlyInAnimation();
 			s.barFG = Art("barFG");
 		});
 	}
@@ -123,8 +121,6 @@ public static partial class Scenes
 				new PlayerCar { ID = "PUNTO", screenName = "Punto", icon_ACTIVE = Art("PUNTO_ACTIVE"), icon_ROLLOVER = Art("PUNTO_ROLLOVER"), icon_INACTIVE = Art("PUNTO_INACTIVE"), prefab = CarPrefab("PUNTO") },
 				new PlayerCar { ID = "MCLAREN", screenName = "McLaren", icon_ACTIVE = Art("MCLAREN_ACTIVE"), icon_ROLLOVER = Art("MCLAREN_ROLLOVER"), icon_INACTIVE = Art("MCLAREN_INACTIVE"), locked = true, prefab = CarPrefab("MCLAREN") },
 			};
-			s.logoAlphaIn = new AlphaAnimation();
-			s.boxAlphaTween = new AlphaAnimation();
 			s.tableSeparator = Art("tableSeparator");
 			s.tick_pass = Art("tick_pass");
 			s.tick_fail = Art("tick_fail");
@@ -148,7 +144,6 @@ public static partial class Scenes
 		Add<LevelLoadingScreen>(Obj("LevelLoadingScreen"), s =>
 		{
 			s.barFG = Art("barFG");
-			s.buttonFly = new FlyInAnimation();
 			s.defaultMission = Describe("SUPPORTER", "Voetbalsupporter", "Breng de supporter naar het stadion.", "Voetbal Supporter", "supporter", 0);
 		});
 	}
