@@ -369,14 +369,6 @@ namespace UnityEngine
 		{
 			invokes.Add(new InvokeEntry { target = b, method = method, at = time + delay, repeat = repeat });
 		}
-		internal static void CancelInvoke(MonoBehaviour b, string method)
-		{
-			invokes.RemoveAll(i => i.target == b && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour b, string method)
-		{
-			return invokes.Exists(i => i.target == b && i.method == method);
-		}
 		static void RunInvokes()
 		{
 			foreach (InvokeEntry e in invokes.ToArray())

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.GUIContent (Unity engine): the text, image and tooltip a GUI control shows.
+// Stand-in for UnityEngine.GUIContent (Unity engine): the text and image a GUI control shows.
 using System;
 
 namespace UnityEngine
@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		[SerializeField] string m_Text = "";
 		[SerializeField] Texture m_Image;
-		[SerializeField] string m_Tooltip = "";
 
 		public GUIContent() { }
 		public GUIContent(string text) { m_Text = text; }
@@ -17,7 +16,6 @@ namespace UnityEngine
 
 		public string text { get { return m_Text; } set { m_Text = value; } }
 		public Texture image { get { return m_Image; } set { m_Image = value; } }
-		public string tooltip { get { return m_Tooltip; } set { m_Tooltip = value; } }
 
 		/// <summary>What the screen list shows for this content: its text, else its image's name.</summary>
 		internal string Shown()

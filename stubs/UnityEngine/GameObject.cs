@@ -56,7 +56,6 @@ namespace UnityEngine
 			activeSelfValue = state;
 			Engine.ActiveChanged(this, before);
 		}
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		internal void AttachRaw(Component c)
 		{

@@ -8,7 +8,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime = 0.02f;
 		public static float time { get { return Engine.inFixedUpdate ? Engine.fixedTime : Engine.time; } }
 		public static float deltaTime { get { return Engine.inFixedUpdate ? fixedDeltaTime : Engine.deltaTime; } }
-		public static float fixedTime { get { return Engine.fixedTime; } }
 		public static float realtimeSinceStartup { get { return Engine.realtime; } }
 		public static int frameCount { get { return Engine.frameCount; } }
 	}
