@@ -63,7 +63,7 @@ public class GameEventSender
 		System.Text.StringBuilder sBuilder = new System.Text.StringBuilder();
 
 
-		string mission = MissionSelect.currentMissionDescription.numID.ToString();
+		string mission = (MissionSelect.currentMissionDescription != null)? MissionSelect.currentMissionDescription.numID.ToString(): "0";
 		// Payload is mission id then the parameters, all '|'-joined, e.g.
 		// "3|Violation|Speed|12|50".
 		sBuilder.Append(mission + "|");

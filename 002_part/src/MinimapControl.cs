@@ -147,11 +147,11 @@ public class MinimapControl : MonoBehaviour
 		// axis.
 		if(bounds.size.x > bounds.size.z)
 		{
-			bounds.Expand(new Vector3(0f, 0f, (bounds.size.x - bounds.size.z) / 2f));
+			bounds.Expand(new Vector3(0f, 0f, bounds.size.x - bounds.size.z));
 		}
 		else
 		{
-			bounds.Expand(new Vector3((bounds.size.z - bounds.size.x) / 2f, 0f, 0f));
+			bounds.Expand(new Vector3(bounds.size.z - bounds.size.x, 0f, 0f));
 		}
 		// Adds a 15% margin per side so brushes and markers near the edge stay inside the texture.
 		bounds.Expand(new Vector3(bounds.size.x * 0.15f, 0f, bounds.size.z * 0.15f));
@@ -233,11 +233,11 @@ public class MinimapControl : MonoBehaviour
 		}
 		if(bounds.size.x > bounds.size.z)
 		{
-			bounds.Expand(new Vector3(0f, 0f, (bounds.size.x - bounds.size.z) / 2f));
+			bounds.Expand(new Vector3(0f, 0f, bounds.size.x - bounds.size.z));
 		}
 		else
 		{
-			bounds.Expand(new Vector3((bounds.size.z - bounds.size.x) / 2f, 0f, 0f));
+			bounds.Expand(new Vector3(bounds.size.z - bounds.size.x, 0f, 0f));
 		}
 		bounds.Expand(new Vector3(bounds.size.x * 0.15f, 0f, bounds.size.z * 0.15f));
 		gameBounds = new SerializedBounds();

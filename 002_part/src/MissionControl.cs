@@ -48,6 +48,8 @@ public class MissionControl : LevelPhase
 		Application.ExternalCall("SetGameActive", "true");
 		
 		currentGoalDescription = string.Empty;
+		PickupBase.mostRecentMission = null;
+		gameStarted = false;
 		
 		//Set to default if we're skipping mission select screen.
 		if(MissionSelect.currentMissionDescription == null)

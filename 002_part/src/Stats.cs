@@ -70,7 +70,7 @@ public class Stats : MonoBehaviour
 	{
 		// Called from the OK button, that is, from a click inside the player.
 		Screen.SetResolution(nativeResolution.width, nativeResolution.height, true);
-		Application.ExternalCall("OnFullScreenToggled", Screen.fullScreen);
+		Application.ExternalCall("OnFullScreenToggled", true);
 		showTogglePopup = false;
 	}
 		

@@ -253,7 +253,7 @@ public class LevelTests : EngineTest, IDisposable
 		Program.Command("send Stats TogglePause");
 		Assert.True(PauseMenu.paused);
 		string calls = string.Join(" ", Engine.externalCalls);
-		Assert.Contains("AlertResponse(ShowTogglePopup!) OnFullScreenToggled(", calls);
+		Assert.Contains("AlertResponse(ShowTogglePopup!) OnFullScreenToggled(True)", calls);
 		Assert.Contains("OnQualityToggled(Fastest) OnPauseToggled(True)", calls);
 		Program.Command("send Stats SetPause False");
 		Assert.False(PauseMenu.paused);

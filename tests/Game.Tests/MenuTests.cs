@@ -134,16 +134,17 @@ public class MenuTests : EngineTest
 		Assert.Equal("Feest", MissionSelect.currentMissionDescription.missionID);
 
 		// The level passed Feest (saved as the results screen saves it): now all missions but one are passed.
+		// The player quits there and comes back: no mission is chosen in this session.
 		Mission feest = new Mission { missionName = "Feest" };
 		feest.result = 65.04f;
 		feest.money = 90;
 		feest.completed = feest.success = true;
-		Engine.LoadScene("03_MissionSelect");
+		Start(site.Url, "03_MissionSelect");
 		Engine.Run(1.5f);
 		Assert.NotNull(Item("1:05.04"));
 		Assert.NotNull(Item("€90"));
 		Assert.True(ShowsWithin(1.5f, "Je hebt de McLaren vrijgespeeld!"));
-		Assert.Contains("3|misc|unlockedcar", site.server.Events);
+		Assert.Contains("0|misc|unlockedcar", site.server.Events);
 		Command("click ICON_MCLAREN");
 		Assert.Equal("MCLAREN", MissionSelect.selectedCarID);
 

@@ -136,6 +136,12 @@ public class MissionTests : EngineTest, IDisposable
 		Assert.True(Until(() => Shows("Missie geslaagd in " + Utils.FormatTime(time) + " seconden."), 3));
 		Assert.Equal(time, GameOver.missionTimeGross);
 		Assert.True(Shows("Je hebt foutloos gereden!") && Shows("Je had de kennisvraag goed!"));
+
+		// The next level of the session starts with an empty briefing and its popup after Start.
+		Enter("Voetbal Supporter", "supporter");
+		Assert.False(Shows("De bruid is op tijd bij de kerk!"));
+		Assert.Null(Popup("Breng de supporter naar het stadion."));
+		Assert.True(Until(() => Popup("Breng de supporter naar het stadion.") != null, 1));
 	}
 
 	[Fact]

@@ -274,6 +274,7 @@ public class TrafficTests : EngineTest
 			return minimap.map.GetPixel((int)(b.x * minimap.size.x), (int)(b.z * minimap.size.y)).a;
 		};
 		Assert.Same(minimap.map, One<LoadMap>().renderer.material.mainTexture);
+		Assert.Equal(world.size.x, world.size.z, 3);
 		// The roads are painted and the land between them is not; each corner of the crossing is drawn.
 		Assert.True(paint(0f, -25f) > 0.9f && paint(120f, 140f) > 0.9f && paint(-60f, 200f) > 0.9f && paint(60f, 80f) > 0.9f);
 		Assert.Equal(0f, paint(-60f, 0f));
