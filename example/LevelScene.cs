@@ -50,6 +50,10 @@ public static partial class Scenes
 			p.violationSound = Clip("sfx_popup_violation");
 			p.gameoverSound = Clip("sfx_popup_gameover");
 			p.icon = Art("icon_fine", 32, 32);
+			p.messageStyle = PopupStyle("popup_message", 20);
+			p.violationStyle = PopupStyle("popup_violation", 20);
+			p.gameoverStyle = PopupStyle("popup_gameover", 24);
+			p.iconStyle = new GUIStyle { name = "popup_icon", fontSize = 16 };
 		});
 		foreach (Camera c in new[] { view, chase }) Add<SepiaToneEffect>(c.gameObject, e => e.shader = Shader.Find("Hidden/Sepiatone Effect"));
 
@@ -142,7 +146,7 @@ public static partial class Scenes
 		Add<wieken>(Obj("Molen wieken")).transform.position = new Vector3(-60, 12, 240);
 		GameObject bell = Obj("Kerk");
 		Box(bell, new Vector3(45, 5, 60), new Vector3(10, 10, 16), "cameraCollider");
-		Add<AudioSource>(bell, s => s.clip = Clip("environment_churchbell", 3f));
+		Add<AudioSource>(bell, s => { s.clip = Clip("environment_churchbell", 3f); s.loop = true; });
 		Add<ChurchBell>(bell);
 		AudioPick[] picks = { new AudioPick { clip = Clip("environment_birds", 4f), odds = 0.5f }, new AudioPick { clip = Clip("environment_dog", 2f), odds = 0.5f } };
 		for (int i = 0; i < 2; i++)
@@ -210,6 +214,11 @@ public static partial class Scenes
 		GameObject go = Obj(name, parent.transform);
 		go.transform.localPosition = new Vector3(x, y, z);
 		return Add<MeshRenderer>(go, r => r.sharedMaterial = new Material(Shader.Find("Diffuse")) { name = name, color = Color.white });
+	}
+	/// <summary>A popup box: its text at the top, and below it the 30 px that the next popup covers.</summary>
+	static GUIStyle PopupStyle(string name, int fontSize)
+	{
+		return new GUIStyle { name = name, fontSize = fontSize, alignment = TextAnchor.UpperCenter, padding = new RectOffset(20, 20, 10, 35) };
 	}
 	static Camera Cam(string name, Transform parent, string tag = null)
 	{

@@ -57,6 +57,7 @@ public static partial class Scenes
 			s.progressOut = Art("progressOut");
 			s.progressIn = Art("progressIn");
 		});
+		Add<Highscores>(Obj("Highscores"), h => h.columnWidth = new[] { 40, 160, 80 });
 	}
 
 	static void LoadingScreen()
@@ -73,6 +74,7 @@ public static partial class Scenes
 			s.voiture = Obj("Voiture").transform;
 			s.barFG = Art("barFG");
 		});
+		Add<MenuMusic>(Obj("MenuMusic"), m => m.menuMusicClip = Clip("music_menu", 30f));
 	}
 
 	static void MissionSelect()

@@ -39,7 +39,7 @@ namespace UnityEngine
 		[SerializeField] string m_Name = "";
 		[SerializeField] GUIStyleState m_Normal = new GUIStyleState(), m_Hover = new GUIStyleState(), m_Active = new GUIStyleState(), m_Focused = new GUIStyleState();
 		[SerializeField] GUIStyleState m_OnNormal = new GUIStyleState(), m_OnHover = new GUIStyleState(), m_OnActive = new GUIStyleState(), m_OnFocused = new GUIStyleState();
-		[SerializeField] RectOffset m_Border = new RectOffset();
+		[SerializeField] RectOffset m_Border = new RectOffset(), m_Padding = new RectOffset();
 		[SerializeField] Font m_Font;
 		[SerializeField] int m_FontSize;
 		[SerializeField] TextAnchor m_Alignment;
@@ -59,6 +59,7 @@ namespace UnityEngine
 			m_Normal = other.m_Normal.Copy(); m_Hover = other.m_Hover.Copy(); m_Active = other.m_Active.Copy(); m_Focused = other.m_Focused.Copy();
 			m_OnNormal = other.m_OnNormal.Copy(); m_OnHover = other.m_OnHover.Copy(); m_OnActive = other.m_OnActive.Copy(); m_OnFocused = other.m_OnFocused.Copy();
 			m_Border = new RectOffset(other.m_Border.left, other.m_Border.right, other.m_Border.top, other.m_Border.bottom);
+			m_Padding = new RectOffset(other.m_Padding.left, other.m_Padding.right, other.m_Padding.top, other.m_Padding.bottom);
 			m_Font = other.m_Font; m_FontSize = other.m_FontSize; m_Alignment = other.m_Alignment; m_WordWrap = other.m_WordWrap; m_ContentOffset = other.m_ContentOffset;
 		}
 
@@ -72,13 +73,14 @@ namespace UnityEngine
 		public GUIStyleState onActive { get { return m_OnActive; } set { m_OnActive = value; } }
 		public GUIStyleState onFocused { get { return m_OnFocused; } set { m_OnFocused = value; } }
 		public RectOffset border { get { return m_Border; } set { m_Border = value; } }
+		public RectOffset padding { get { return m_Padding; } set { m_Padding = value; } }
 		public Font font { get { return m_Font; } set { m_Font = value; } }
 		public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
 		public TextAnchor alignment { get { return m_Alignment; } set { m_Alignment = value; } }
 		public bool wordWrap { get { return m_WordWrap; } set { m_WordWrap = value; } }
 		public Vector2 contentOffset { get { return m_ContentOffset; } set { m_ContentOffset = value; } }
 
-		/// <summary>The size the content takes in this style, without wrapping.</summary>
+		/// <summary>The size the content takes in this style with its padding, without wrapping.</summary>
 		public Vector2 CalcSize(GUIContent content)
 		{
 			float size = m_FontSize > 0 ? m_FontSize : DefaultFontSize;
@@ -92,7 +94,7 @@ namespace UnityEngine
 				width += content.image.width;
 				height = Mathf.Max(height, content.image.height);
 			}
-			return new Vector2(width, height);
+			return new Vector2(width + m_Padding.horizontal, height + m_Padding.vertical);
 		}
 
 		/// <summary>Draws the content in this style (Repaint only); the screen list names it after the style.</summary>

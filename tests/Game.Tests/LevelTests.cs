@@ -207,6 +207,12 @@ public class LevelTests : EngineTest, IDisposable
 		Assert.Equal(1f, music.volume);
 		AudioSource idle = Source("sfx_engine_idle");
 		Assert.True(idle.isPlaying);
+		// The church bell rings for four lengths of its 3 s clip.
+		AudioSource bell = Source("environment_churchbell");
+		Assert.True(Until(() => bell.isPlaying, 10));
+		Engine.Run(11.5f);
+		Assert.True(bell.isPlaying);
+		Assert.True(Until(() => !bell.isPlaying, 1));
 		Program.Command("key P");
 		Program.Command("key Q");
 		Assert.True(Until(() => Application.loadedLevelName == "06_GameOver", 2));

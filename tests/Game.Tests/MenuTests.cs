@@ -100,7 +100,9 @@ public class MenuTests : EngineTest
 		Above("Piet", "Els");
 		Above("Els", "Kees");
 		Assert.NotNull(Item("2:00.00"));
-		Assert.Null(Item("Anna"));
+		// Only the Highscores grid has the fourth: 20 px rows of rank, name and time.
+		Assert.Equal(new Rect(40, 60, 160, 20), Assert.Single(Engine.screen, i => i.text == "Anna").rect);
+		Assert.Equal(new Rect(200, 60, 80, 20), Item("3:20.00").rect);
 		Rect button = Engine.screen.Find(i => i.kind == "button").rect;
 		Command("click " + button.center.x + " " + button.center.y);
 		Engine.Run(1f);
@@ -112,6 +114,7 @@ public class MenuTests : EngineTest
 	{
 		Start(NoServer, "02_LoadingScreen");
 		Engine.Run(0.3f);
+		Assert.Contains((AudioSource[])Object.FindObjectsOfType(typeof(AudioSource)), s => s.isPlaying && s.clip.name == "music_menu" && s.name.StartsWith("__AudioChannel__ music"));
 		Assert.NotNull(Item("Knipperlicht links"));
 		Assert.NotNull(Item("barFG"));
 		Engine.Run(1.5f);

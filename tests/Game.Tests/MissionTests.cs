@@ -266,7 +266,9 @@ public class MissionTests : EngineTest, IDisposable
 		Find<TrafficViolations>().Add(new Violation(ViolationType.redLight));
 		Engine.Frame();
 		ScreenItem mission = Popup("Breng de supporter naar het stadion."), violation = Popup("JE REED DOOR ROOD!");
-		Assert.True(violation.rect.y != mission.rect.y && Shows("€ 220 BOETE") && Shows("icon_fine"));
+		// Each box holds its text 10 px from the top; the next box covers the last 30 px of the one before.
+		Assert.Equal(74, mission.rect.height);
+		Assert.True(violation.rect.y == mission.rect.y + 44 && Shows("€ 220 BOETE") && Shows("icon_fine"));
 		Assert.True(Until(() => Popup("Breng de supporter naar het stadion.") == null, 2.1f));
 		Assert.InRange(Time.time - first, 2.9f, 3.1f);
 		Assert.NotNull(Popup("JE REED DOOR ROOD!"));
