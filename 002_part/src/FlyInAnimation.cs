@@ -5,8 +5,7 @@ using System.Collections;
 /// Lets what is drawn between BeginAnimate and EndAnimate fly in from off-screen to its place.
 /// </summary>
 [System.Serializable]
-public class FlyInAnimation : GUIAnimation
-{
+public class FlyInAnimation : GUIAnimation {
 	// where the flight starts, in screen sizes from the place; (1, 0) is one screen to the right
 	public Vector2 startOffset = new Vector2(1, 0);
 
@@ -21,39 +20,32 @@ public class FlyInAnimation : GUIAnimation
 
 	private Matrix4x4 oldMatrix;
 
-	public override void Play(float duration, float from, float to)
-	{
+	public override void Play(float duration, float from, float to) {
 		flight++;
 		actual = from;
 		Coroutines.Run(Animate(from, to, duration, EasingFunction.Create(easing), flight));
 	}
 
-	private IEnumerator Animate(float src, float tgt, float duration, EasingFunction ef, int id)
-	{
+	private IEnumerator Animate(float src, float tgt, float duration, EasingFunction ef, int id) {
 		Timer timer = new Timer(duration);
-		while (timer)
-		{
-			if (id != flight)
-			{
+		while(timer) {
+			if (id != flight) {
 				yield break;
 			}
 			float frac = timer.progress;
-			if (ef != null)
-			{
+			if (ef != null) {
 				frac = ef.Ease(frac);
 			}
 			actual = Mathf.Lerp(src, tgt, frac);
 			yield return null;
 		}
-		if (id == flight)
-		{
+		if (id == flight) {
 			actual = tgt;
 		}
 	}
 
 	// stops where it is
-	public override void Stop()
-	{
+	public override void Stop() {
 		flight++;
 	}
 

@@ -31,7 +31,8 @@ public class Highscores : MonoBehaviour
 		{
 			ArrayList rows = (ArrayList)JSONReader.SearchValueForKey(SimpleJSON.JSON.JsonDecode(subm.text), "scores");
 			results = new string[rows.Count, 3];
-			for (int i = 0; i < rows.Count; i++) {
+			for (int i = 0; i < rows.Count; i++)
+			{
 				results[i, 0] = "" + JSONReader.SearchValueForKey(rows[i], "rank");
 				results[i, 1] = (string)JSONReader.SearchValueForKey(rows[i], "name");
 				results[i, 2] = Utils.FormatTime((float)(double)JSONReader.SearchValueForKey(rows[i], "score"));

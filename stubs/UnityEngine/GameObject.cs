@@ -41,13 +41,16 @@ namespace UnityEngine
 		{
 			get { return activeSelfValue && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy); }
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-		public void SetActive(bool value)
+		public bool active
 		{
-			if (value == activeSelfValue) return;
-			bool before = activeInHierarchy;
-			activeSelfValue = value;
-			Engine.ActiveChanged(this, before);
+			get { return activeInHierarchy; }
+			set
+			{
+				if (value == activeSelfValue) return;
+				bool before = activeInHierarchy;
+				activeSelfValue = value;
+				Engine.ActiveChanged(this, before);
+			}
 		}
 		public void SetActiveRecursively(bool state)
 		{

@@ -243,6 +243,8 @@ public class LevelTests : EngineTest, IDisposable
 		FaderScreen fade = Find<FaderScreen>();
 		Assert.True(fade.fadeColor.a > 0 && fade.fadeColor.r == 0);
 		Assert.Contains(Engine.screen, i => i.kind == "texture" && i.rect == new Rect(0, 0, 1024, 576) && i.depth == Fader.fadeDepth);
+		// The fade runs while the game is paused; the next screen fades in and drops the fader.
+		Assert.True(Until(() => Application.loadedLevelName != "05_Level_Uitwerking" && Find<FaderScreen>() == null, 3));
 	}
 
 	[Fact]

@@ -133,7 +133,7 @@ public class MissionTests : EngineTest, IDisposable
 		Assert.True(bride == null);
 		float time = 0;
 		Assert.True(Until(() => (time = MissionControl.missionTime) > 0 && Application.loadedLevelName == "06_GameOver", 8));
-		Assert.True(Until(() => Shows("Missie geslaagd in " + Utils.FormatTime(time) + " seconden."), 3));
+		Assert.True(Until(() => Shows("Missie geslaagd in 0:10.42 seconden."), 3));
 		Assert.Equal(time, GameOver.missionTimeGross);
 		Assert.True(Shows("Je hebt foutloos gereden!") && Shows("Je had de kennisvraag goed!"));
 

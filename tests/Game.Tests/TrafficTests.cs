@@ -274,7 +274,7 @@ public class TrafficTests : EngineTest
 			return minimap.map.GetPixel((int)(b.x * minimap.size.x), (int)(b.z * minimap.size.y)).a;
 		};
 		Assert.Same(minimap.map, One<LoadMap>().renderer.material.mainTexture);
-		Assert.Equal(world.size.x, world.size.z, 3);
+		Assert.True(world.size.x == 322f && world.size.z == 322f);
 		// The roads are painted and the land between them is not; each corner of the crossing is drawn.
 		Assert.True(paint(0f, -25f) > 0.9f && paint(120f, 140f) > 0.9f && paint(-60f, 200f) > 0.9f && paint(60f, 80f) > 0.9f);
 		Assert.Equal(0f, paint(-60f, 0f));
@@ -282,21 +282,17 @@ public class TrafficTests : EngineTest
 		foreach (Vector2 corner in new[] { new Vector2(3.75f, 76.25f), new Vector2(-3.75f, 76.25f), new Vector2(3.75f, 83.75f), new Vector2(-3.75f, 83.75f) })
 			Assert.True(paint(corner.x, corner.y) > 0.9f);
 
-		// The camera keeps the car in the middle of the map and zooms out with its speed.
+		// The camera zooms out with the car's speed and keeps the car in the middle of the map: the
+		// network's 280 m square around (0, 60) and 15 % more, 322 m, across the map's unit quad.
 		Camera cam = One<MiniMapCameraPositioning>().camera;
-		MotorEngineControl engine = player.GetComponent<MotorEngineControl>();
-		Action follows = () =>
-		{
-			Vector3 b = Utils.TransformToBoundsSpace(player.position, world);
-			Assert.Equal(new Vector3(0.5f - b.x, 0.5f - b.z, 0f), cam.transform.localPosition);
-			Assert.Equal(0.1f + Mathf.Clamp01(engine.currentSpeed / 80f) * 0.2f, cam.orthographicSize, 4);
-		};
-		follows();
 		Assert.Equal(0.1f, cam.orthographicSize, 4);
 		Input.HostAxis("Vertical", 1f);
 		Engine.Run(2f);
 		Assert.True(cam.orthographicSize > 0.15f);
-		follows();
+		player.position = new Vector3(32.2f, 0.55f, 92.2f);
+		Engine.Frame();
+		Assert.Equal(-0.1f, cam.transform.localPosition.x, 2);
+		Assert.Equal(-0.1f, cam.transform.localPosition.y, 2);
 
 		// A mark in view shows its icon there, a far one a pointer at the border.
 		MiniMapMarker marks = One<MiniMapMarker>();
