@@ -66,7 +66,7 @@ public class MeshConnector : MonoBehaviour
 		oldTris.Add(PlainTris);
 		
 		for (int i = 0; i < oldTris.Count; i++) {
-			templ.CreateMeshObject(Vertices, TexCoords, oldTris[i], templ.defaultMaterials[i], templ.defaultTags[i]);
+			templ.CreateMeshObject(Vertices, TexCoords, oldTris[i], templ.defaultMaterials[i], templ.defaultTags[i], meshObjectName, transform);
 		}
 	}
 	

@@ -23,6 +23,11 @@ public class RoadMesh : MonoBehaviour
 	List<Vector3> nodeVertices = new List<Vector3>();
 	List<Vector2> nodeUvs = new List<Vector2>();
 	List<TriangleSet> subMeshes = new List<TriangleSet>();
+	// A road lays its profile rightwards going from its Connection's low node to the high one, a bend
+	// or dead end going in from its first neighbour; where the two ways differ, the node's strips are
+	// laid right to left. (A bend that is the low end, or the high end, of both its roads still meets
+	// the second one mirrored.)
+	bool mirrored;
 
 	public static RoadMesh GetRoadMeshForNode(RoadNode node)
 	{
@@ -90,7 +95,7 @@ public class RoadMesh : MonoBehaviour
 		int index = nodeVertices.Count;
 		Vector3 forward = Vector3.Cross(normal, Vector3.up);
 		Quaternion bank = Quaternion.AngleAxis(tilt, forward);
-		Vector3 across = bank * normal * meshWidth;
+		Vector3 across = bank * normal * (mirrored ? -meshWidth : meshWidth);
 		Vector3 up = bank * Vector3.up;
 		for(int i = 0; i < profile.Length; i++)
 		{
@@ -118,12 +123,13 @@ public class RoadMesh : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Adds a strip at pos and joins it to the strip at prevIndex. Returns the new strip's index.
+	/// Adds a strip at pos and joins it to the strip at prevIndex, the other way round when mirrored
+	/// so the triangles still face up. Returns the new strip's index.
 	/// </summary>
 	public int AddQuadStrip(int prevIndex, Vector3 pos, Vector3 normal, float texCoord, float tilt)
 	{
 		int index = AddVertexStrip(pos, normal, texCoord, tilt);
-		AddQuads(prevIndex, index, profile.Length);
+		AddQuads(mirrored ? index : prevIndex, mirrored ? prevIndex : index, profile.Length);
 		return index;
 	}
 
@@ -237,13 +243,13 @@ public class RoadMesh : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Makes a child object named "Road Mesh" holding one sub-mesh: all the given vertices and uvs
+	/// Makes a child of parent named name holding one sub-mesh: all the given vertices and uvs
 	/// (world space, turned into the child's space) and the triangles of tris.
 	/// </summary>
-	public GameObject CreateMeshObject(List<Vector3> vertices, List<Vector2> uvs, TriangleSet tris, Material material, string tag)
+	public GameObject CreateMeshObject(List<Vector3> vertices, List<Vector2> uvs, TriangleSet tris, Material material, string tag, string name, Transform parent)
 	{
-		GameObject obj = new GameObject(meshObjectName);
-		obj.transform.parent = transform;
+		GameObject obj = new GameObject(name);
+		obj.transform.parent = parent;
 		obj.transform.localPosition = Vector3.zero;
 		obj.transform.localRotation = Quaternion.identity;
 		obj.transform.localScale = Vector3.one;
@@ -281,8 +287,7 @@ public class RoadMesh : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Rebuilds the node's own mesh: removes the old mesh objects (the connection meshes made on
-	/// this node too; run MeshConnector.GenerateMeshes afterwards), builds fresh neighbour tables,
+	/// Rebuilds the node's own mesh: removes the old mesh objects, builds fresh neighbour tables,
 	/// lets CurvedMeshGenerator fill the lists and makes one object per sub-mesh.
 	/// </summary>
 	public void GenerateMesh()
@@ -306,8 +311,9 @@ public class RoadMesh : MonoBehaviour
 		subMeshes = new List<TriangleSet>();
 		RoadNode node = (RoadNode)GetComponent(typeof(RoadNode));
 		node.UpdateNeighbourData();
+		mirrored = node.neighbours.Count > 0 && node.neighbours.Count < 3 && new Connection(node, node.neighbours[0]).low == node;
 		new CurvedMeshGenerator(this).GenerateNodeMesh(node);
 		for(int i = 0; i < subMeshes.Count; i++)
-			CreateMeshObject(nodeVertices, nodeUvs, subMeshes[i], defaultMaterials[i], defaultTags[i]);
+			CreateMeshObject(nodeVertices, nodeUvs, subMeshes[i], defaultMaterials[i], defaultTags[i], meshObjectName, transform);
 	}
 }

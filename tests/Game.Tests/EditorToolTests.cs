@@ -23,12 +23,19 @@ public class EditorToolTests : EngineTest
 	{
 		// A T-junction J with dead ends west and east, and a right-angled bend C north of it leading east to D.
 		RoadNode j = Node(0, 0), c = Node(0, 40, j);
-		RoadNode[] nodes = { j, Node(-40, 0, j), Node(40, 0, j), c, Node(40, 40, c) };
+		// Kerbed roads (a 0.2 m kerb at the profile's right edge) between dead ends: at x = 100 the north one made first, at x = 200 the south one.
+		RoadNode a = Node(100, 40), b = Node(100, 0, a), e = Node(200, 0);
+		RoadNode[] nodes = { j, Node(-40, 0, j), Node(40, 0, j), c, Node(40, 40, c), a, b, Node(200, 40, e), e };
+		foreach (RoadNode n in nodes.Skip(5))
+			RoadMesh.GetRoadMeshForNode(n).profile = new[] { new Vector3(-1, 0, 0), new Vector3(1, 0, 0.9f), new Vector3(1, 0.2f, 1) };
 		foreach (RoadNode n in nodes)
 			RoadMesh.GetRoadMeshForNode(n).GenerateMesh();
 		Mesh[] own = nodes.Select(n => n.GetComponentInChildren<MeshFilter>().sharedMesh).ToArray();
-		new GameObject("Roads", typeof(MeshConnector)).GetComponent<MeshConnector>().GenerateMeshes();
-		MeshFilter[] roads = nodes.SelectMany(n => n.GetComponentsInChildren<MeshFilter>()).Where(f => !own.Contains(f.sharedMesh)).ToArray();
+		MeshConnector connector = new GameObject("Roads", typeof(MeshConnector)).GetComponent<MeshConnector>();
+		connector.GenerateMeshes();
+		connector.Clean();
+		connector.GenerateMeshes();
+		MeshFilter[] roads = ((MeshFilter[])Object.FindObjectsOfType(typeof(MeshFilter))).Where(f => !own.Contains(f.sharedMesh)).ToArray();
 
 		// Junction: strips across 3 mouths, 3 corners of 8 half-strip quads, a middle hull of 24 points.
 		Assert.Equal(9 + 3 * 9 * 2 + 24, own[0].vertices.Length);
@@ -38,6 +45,11 @@ public class EditorToolTests : EngineTest
 		Assert.Equal(new Vector3(0, 0, -8), own[3].vertices[1]);
 		Assert.Equal(new Vector3(8, 0, 0), own[3].vertices[25]);
 		Assert.Equal(Vector3.zero, own[4].vertices[25]);
+		// A road lays the profile rightwards from its first-made end, so the dead ends' mouths must too: kerb tops at x = -4, then +4.
+		Assert.Equal(new Vector3(-4, 0.2f, -8), own[5].vertices[2]);
+		Assert.Equal(new Vector3(-4, 0.2f, 8), own[6].vertices[2]);
+		Assert.Equal(new Vector3(4, 0.2f, -8), own[7].vertices[2]);
+		Assert.Equal(new Vector3(4, 0.2f, 8), own[8].vertices[2]);
 		foreach (Mesh m in own.Concat(roads.Select(f => f.sharedMesh)))
 		{
 			Vector3[] v = m.vertices;
@@ -46,9 +58,9 @@ public class EditorToolTests : EngineTest
 				Assert.True(Vector3.Cross(v[t[i + 1]] - v[t[i]], v[t[i + 2]] - v[t[i]]).y >= -0.001f, "a triangle faces down");
 		}
 
-		// One straight 24 m road per pair, texture repeated 2.4 times; at each seam the uvs go on (v up to whole repeats).
+		// After Clean, one straight 24 m road per pair, texture repeated 2.4 times; at each seam the uvs go on (v up to whole repeats).
 		var joints = nodes.SelectMany((n, k) => own[k].vertices.Select((q, i) => (p: n.transform.TransformPoint(q), uv: own[k].uv[i]))).ToList();
-		Assert.Equal(4, roads.Length);
+		Assert.Equal(6, roads.Length);
 		foreach (MeshFilter road in roads)
 		{
 			Vector3[] v = road.sharedMesh.vertices;
