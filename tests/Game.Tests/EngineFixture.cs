@@ -33,7 +33,6 @@ public abstract class EngineTest : System.IDisposable
 		GameEventSender.Reset();
 		ButtonManager.activeButton = null;
 		Master2D.disableMouse = false;
-		MissionControl.gameStarted = false;
 		MissionControl.inProgress = true;
 		PauseMenu.paused = false;
 		GameOver.skipToMain = false;
