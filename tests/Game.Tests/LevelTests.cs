@@ -265,6 +265,8 @@ public class LevelTests : EngineTest, IDisposable
 		Assert.Contains("OnQualityToggled(Fastest) OnPauseToggled(True)", calls);
 		Program.Command("send Stats SetPause False");
 		Assert.False(PauseMenu.paused);
+		Program.Command("send Stats ToggleFullScreen");
+		Assert.True(!Screen.fullScreen && Screen.width == 1024 && Screen.height == 576);
 		Screen.SetResolution(1024, 576, true);
 		Engine.Run(0.1f);
 		Assert.Equal(1920, Screen.width);
