@@ -35,7 +35,12 @@ public static partial class Scenes
 		Element("DISCLAIMER", 20, 530, 140, 30, StyleType.box, "Disclaimer");
 		Element("TEXTCLICK", 640, 470, 250, 40);
 		Element("BALLON", 900, 466, 100, 90, image: Opaque(Art("BALLON")));
-		Master();
+		// The page's full-screen popup (Stats), kept for the scenes that follow.
+		foreach (Element2D e in new[] { Element("TOGGLEFULLSCREEN", 312, 296, 400, 200), Element("FULLSCREENTITLE", 332, 316, 360, 40),
+			Element("BUTTON_ACCEPT", 352, 440, 140, 44), Element("BUTTON_DECLINE", 532, 440, 140, 44) })
+			e.persistent = true;
+		Master("statictext_yellow");
+		Buttons();
 		Add<StartScreenNew>(Obj("StartScreen"), s =>
 		{
 			s.progressIn = Art("progressIn");
@@ -68,7 +73,7 @@ public static partial class Scenes
 		Element("PAUSE_CAR_VIEW", 520, 100, 460, 360);
 		Table("PAUSE_CONTROLTABLE", 200, 110, 250, 340, 1, 8);
 		Element("LOADINGBAR", 312, 500, 400, 24);
-		Master("white_topLeft");
+		Master("white_topLeft", "statictext_yellow");
 		Add<LoadingScreen>(Obj("LoadingScreen"), s =>
 		{
 			s.voiture = Obj("Voiture").transform;
@@ -109,10 +114,6 @@ public static partial class Scenes
 		Element("UNLOCKED_MCLAREN", 680, 410, 300, 30);
 		Element("MISSIONDESCRIPTION", 40, 450, 600, 50);
 		Element("CLICKTOSTART", 40, 505, 600, 30);
-		// The page's full-screen popup (Stats), kept for the scenes that follow.
-		foreach (Element2D e in new[] { Element("TOGGLEFULLSCREEN", 312, 296, 400, 200), Element("FULLSCREENTITLE", 332, 316, 360, 40),
-			Element("BUTTON_ACCEPT", 352, 440, 140, 44), Element("BUTTON_DECLINE", 532, 440, 140, 44) })
-			e.persistent = true;
 		Master("statictext_white", "statictext_yellow", "statictext_white_leftAlign", "statictext_white_rightAlign", "statictext_white_left_18");
 		Buttons();
 		Add<MissionSelect>(Obj("MissionSelect"), s =>
@@ -141,7 +142,7 @@ public static partial class Scenes
 		Element("CONTROLS", 600, 470, 200, 90);
 		Element("STARTBUTTON", 190, 480, 220, 60);
 		Element("LOADINGBAR", 40, 500, 500, 24);
-		Master("statictext_white_leftAlign", "statictext_white_left_18");
+		Master("statictext_yellow", "statictext_white_leftAlign", "statictext_white_left_18");
 		Buttons();
 		Add<LevelLoadingScreen>(Obj("LevelLoadingScreen"), s =>
 		{
@@ -188,7 +189,7 @@ public static partial class Scenes
 		Element("ERROR", 262, 290, 500, 30);
 		Element("MENUBUTTON", 292, 420, 200, 60);
 		Element("SUBMITBUTTON", 532, 420, 200, 60);
-		Master("yellow_pauseTitle", "statictext_white_rightAlign", "statictext_white_leftAlign", "red_15_centered");
+		Master("yellow_pauseTitle", "statictext_yellow", "statictext_white_rightAlign", "statictext_white_leftAlign", "red_15_centered");
 		Buttons();
 		Add<SubmitScore>(Obj("SubmitScore"), s => s.errorStyle = new GUIStyle { name = "error" });
 	}

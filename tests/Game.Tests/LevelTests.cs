@@ -251,12 +251,13 @@ public class LevelTests : EngineTest, IDisposable
 	public void L21_PageCallsAndScreenSettings()
 	{
 		Engine.LoadScene("00_Dummy");
-		Engine.LoadScene("03_MissionSelect");
-		Enter();
+		Engine.Run(1);
 		Program.Command("send Stats ToggleFullScreen");
-		Assert.True(Shows("Volledig scherm gebruiken?"));
+		Assert.True(Application.loadedLevelName == "01_StartScreen" && Shows("Volledig scherm gebruiken?"));
 		Program.Command("click BUTTON_ACCEPT");
 		Assert.True(Screen.fullScreen && Screen.width == 1920);
+		Engine.LoadScene("03_MissionSelect");
+		Enter();
 		Program.Command("send Stats ToggleQuality");
 		Program.Command("send Stats TogglePause");
 		Assert.True(PauseMenu.paused);
