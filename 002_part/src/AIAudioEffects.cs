@@ -72,8 +72,8 @@ public class AIAudioEffects : MonoBehaviour {
     }
 
     void Update() {
-        // The end-of-brake sound plays only when the car is braking and almost stopped.
-        if (endBrake != null && master.braking && master.currentSpeed < endBrakeSpeed * Time.deltaTime && brakeEffect == null) {
+        // The end-of-brake sound plays only when the car is braking below endBrakeSpeed.
+        if (endBrake != null && master.braking && master.currentSpeed < endBrakeSpeed && brakeEffect == null) {
             StartCoroutine(PlayEndBrake());
         }
         if (!runningBrake && master.braking && fastBrakeEffect == null) {

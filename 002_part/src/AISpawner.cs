@@ -118,7 +118,7 @@ public class AISpawner : MonoBehaviour
 
 	/// <summary>
 	/// Each spawn consumes a start point from points, so two cars never start on the same point;
-	/// returns without spawning once the pool empties or no unblocked neighbour is found.
+	/// returns without spawning when no unblocked point or no unblocked neighbour is found.
 	/// </summary>
 	public void SpawnCar(int cnt, GameObject prefab)
 	{
@@ -127,7 +127,7 @@ public class AISpawner : MonoBehaviour
 			point1 = Utils.PickRandomAndRemove<NavigationPoint>(points);
 		}
 		while(point1.blocked && points.Count > 0);
-		if(points.Count == 0)
+		if(point1.blocked)
 			return;
 		NavigationConnection conn;
 		var cScope = new List<NavigationConnection>(point1.neighbours);
@@ -136,7 +136,7 @@ public class AISpawner : MonoBehaviour
 			conn = Utils.PickRandomAndRemove(cScope);
 		}
 		while(cScope.Count > 0 && conn.destination.blocked);
-		if(cScope.Count == 0)
+		if(conn.destination.blocked)
 			return;
 		GameObject go = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
 		go.name += " " + cnt;

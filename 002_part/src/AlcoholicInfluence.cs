@@ -10,12 +10,16 @@ public class AlcoholicInfluence : MonoBehaviour {
 		set
 		{
 			_drunken = value;
+			// Restarts every effect coroutine each time drunken is set true; setting it false stops
+			// them and the motion blur.
+			StopAllCoroutines();
 			if(_drunken)
 			{
-				// Restarts every effect coroutine each time drunken is set true; setting it false
-				// stops nothing, but the getters then return sober values.
-				StopAllCoroutines();
 				StartCoroutine(StartAllEffects());
+			}
+			else if(cam != null)
+			{
+				cam.GetComponent<MotionBlur>().enabled = false;
 			}
 		}
 	}

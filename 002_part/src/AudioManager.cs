@@ -132,6 +132,8 @@ public class AudioManager : MonoBehaviour
 	internal Channel error;
 	private float[] layerToVolume;
 	private Channel[] layerToChannel;
+	// The volume each scene source was given, before any layer scaling.
+	private Dictionary<AudioSource, float> sceneVolumes = new Dictionary<AudioSource, float>();
 	public static readonly string musicPrefix = "music";
 	public static readonly string effectPrefix = "sfx";
 	public static readonly string envPrefix = "environment";
@@ -185,7 +187,7 @@ public class AudioManager : MonoBehaviour
 			// their current volume.
 			if(a.name.IndexOf(Channel.channelNamePrefix) == -1)
 			{
-				SetVolumeFor(a, a.volume);
+				SetVolumeFor(a, SceneVolume(a));
 			}
 		}
 		foreach(Channel c in instance.layerToChannel)
@@ -229,9 +231,8 @@ public class AudioManager : MonoBehaviour
 		{
 			if(aus.name.IndexOf(Channel.channelNamePrefix) == -1 && aus.clip != null && MapFileNameToLayer(aus.clip.name) == al)
 			{
-				// Reapplies scaling to the source's current volume, so the value compounds on each
-				// call.
-				SetVolumeFor(aus, aus.volume);
+				// Scales the source's own volume, so repeated calls do not compound.
+				SetVolumeFor(aus, SceneVolume(aus));
 			}
 		}
 		Channel c = instance.layerToChannel[(int)al];
@@ -282,7 +283,7 @@ public class AudioManager : MonoBehaviour
 			{
 				if(aud && aud.name.IndexOf(Channel.channelNamePrefix) == -1)
 				{
-					SetVolumeFor(aud, aud.volume);
+					SetVolumeFor(aud, SceneVolume(aud));
 				}
 			}
 			
@@ -297,8 +298,13 @@ public class AudioManager : MonoBehaviour
 		for(int i = 0; i < asa.Count; ++i)
 		{
 			AudioSource aud = asa[i] as AudioSource;
-			// Sources collected at the start are set to the end volume, including pooled ones.
-			SetVolumeFor(aud, to);
+			// Scene sources end at their own volume at the end level; pooled ones at their desired volume.
+			if(aud && aud.name.IndexOf(Channel.channelNamePrefix) == -1)
+				SetVolumeFor(aud, SceneVolume(aud));
+		}
+		for(int i = 0; i<chan.sources.Length;++i)
+		{
+			SetVolumeFor(chan.sources[i], chan.desiredVolumes[i]);
 		}
 		
 		chan.fading = false;
@@ -329,6 +335,13 @@ public class AudioManager : MonoBehaviour
 	{
 		float masterVolume = instance.layerToVolume[(int)l];
 		return masterVolume * desiredVolume * AudioManager.masterVolume;
+	}
+	
+	private static float SceneVolume(AudioSource src)
+	{
+		if(!instance.sceneVolumes.ContainsKey(src))
+			instance.sceneVolumes[src] = src.volume;
+		return instance.sceneVolumes[src];
 	}
 	
 	public static void SetVolumeFor(AudioSource src, float desiredVolume)

@@ -388,6 +388,7 @@ public class ButtonManager : MonoBehaviour {
 			// we are not selecting a button
 			// no navigation is needed, only button / text highlights are disabled
 			if (!keysEnabled) {
+				currentButtons.Clear();
 				return;
 			}
 

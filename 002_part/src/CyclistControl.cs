@@ -33,6 +33,7 @@ public class CyclistControl : MonoBehaviour {
         NavigationConnection availableConnection = null;
         Vector3 cyclistPos = transform.position;
         distance = Mathf.Infinity;
+        float side = 0;
         List<NavigationPoint> navPoints = Utils.FindObjectsWithTypeAndTag<NavigationPoint>("NavigationPoint");
         foreach (NavigationPoint point in navPoints)
         {
@@ -47,10 +48,12 @@ public class CyclistControl : MonoBehaviour {
                 {
                     availableConnection = conn;
                     distance = d;
+                    // Negative left of the travel direction, as Update lays the offset along the right vector.
+                    side = Vector3.Dot(cyclistPos - pos, Vector3.Cross(Vector3.up, conn.curve.Derivative(t)));
                 }
             }
         }
-        distance = Mathf.Sqrt(distance);
+        distance = side < 0 ? -Mathf.Sqrt(distance) : Mathf.Sqrt(distance);
         return availableConnection;
     }
 

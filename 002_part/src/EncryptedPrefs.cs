@@ -24,12 +24,12 @@ public class EncryptedPrefs
 
 	public static void Set(string key, string value)
 	{
+        Load();
         if (!content.ContainsKey(key))
             content.Add(key, value);
         else
             content[key] = value;
-        // Every Set rewrites the whole store, so it holds only what is in memory, not earlier
-        // saved keys unless loaded.
+        // Every Set rewrites the whole store, with the saved keys loaded first.
         Save();
 	}
 

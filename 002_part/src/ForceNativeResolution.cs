@@ -24,8 +24,8 @@ public class ForceNativeResolution : MonoBehaviour
 		if(Screen.fullScreen)
 		{
 			Resolution curRes = Screen.currentResolution;
-			// Resets only when both width and height differ from native.
-			if(curRes.width != nativeResolution.width && curRes.height != nativeResolution.height)
+			// Resets when the width or the height differs from native.
+			if(curRes.width != nativeResolution.width || curRes.height != nativeResolution.height)
 			{
 				Screen.SetResolution(nativeResolution.width, nativeResolution.height, true);
 			}

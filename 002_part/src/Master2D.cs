@@ -15,8 +15,7 @@ public class Master2D : MonoBehaviour {
 
     static private Master2D instance = null;
     /// <summary>
-    /// Editor-only lookup by the "Master2D" tag. FindWithTag returns null when nothing is tagged,
-    /// so an untagged scene fails on GetComponent before the null check is reached.
+    /// Editor-only lookup by the "Master2D" tag; an untagged scene throws the error below.
     /// </summary>
     static public Master2D getMasterInEditor
     {
@@ -25,7 +24,8 @@ public class Master2D : MonoBehaviour {
             if (!Application.isPlaying)
             {
                 //Find the tagged object in this particular scene
-                Master2D master = GameObject.FindWithTag("Master2D").GetComponent<Master2D>();
+                GameObject tagged = GameObject.FindWithTag("Master2D");
+                Master2D master = tagged != null ? tagged.GetComponent<Master2D>() : null;
                 if (master == null)
                 {
                     throw new System.Exception("A Master2D object is required to use Element2D objects!");
@@ -201,9 +201,18 @@ public class Master2D : MonoBehaviour {
     {
         instance.subscribed.Remove(go);
     }
+    void OnEnable()
+    {
+		// Awake has made a new master current; one enabled again takes over once more.
+		if(instance != this){
+			backupMaster2D = instance;
+			instance = this;
+		}
+    }
     void OnDisable()
     {
-		instance = backupMaster2D;
+		if(instance == this)
+			instance = backupMaster2D;
     }
 
     static public int GetColumnCount(string identifier)

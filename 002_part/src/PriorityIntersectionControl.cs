@@ -16,8 +16,7 @@ public class PriorityIntersectionControl : EqualIntersection {
     }
 
     protected void GeneratePriorities() {
-        // Starts below any absolute dot, so the first pair is always taken when there are at least
-        // two points.
+        // Starts at the lowest possible dot.
         float dotDot = -1.0f;
 
         Vector3 pos = intersection.transform.position;
@@ -28,7 +27,7 @@ public class PriorityIntersectionControl : EqualIntersection {
                 Vector3 pos2 = affectedNavigationPoints[j].transform.position;
             
                 // The pair most nearly in line through the centre is chosen as the main road.
-                float tempDotDot = Mathf.Abs(Vector3.Dot((pos-pos1).normalized, (pos2-pos).normalized));
+                float tempDotDot = Vector3.Dot((pos-pos1).normalized, (pos2-pos).normalized);
                 if(tempDotDot > dotDot) {
                     priorityA = affectedNavigationPoints[i];
                     priorityB = affectedNavigationPoints[j];

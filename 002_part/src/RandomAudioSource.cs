@@ -63,8 +63,9 @@ public class RandomAudioSource : MonoBehaviour {
 			{
 				if(ras.src != null)
 				{
+					// Clips of sources with other lists are not counted here.
 					int idx = Array.IndexOf(clips, ras.src.clip);
-					cntrs[idx]++;
+					if(idx >= 0) cntrs[idx]++;
 				}
 			}
 			for(int i=0; i < cntrs.Length; i++)

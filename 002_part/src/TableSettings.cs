@@ -206,12 +206,12 @@ public class TableSettings{
     }
 
     /// <summary>
-    /// Clamping to Count-1 still lets column+1 index past the end when the column is the last edge.
+    /// Column and row are clamped to the last cell, whose far edge is the last entry.
     /// </summary>
     public Rect GetRect(Rect container, int column, int row)
     {
-        column = Mathf.Clamp(column,0, columnWidths.Count-1);
-        row = Mathf.Clamp(row, 0, rowHeights.Count - 1);
+        column = Mathf.Clamp(column,0, columnWidths.Count-2);
+        row = Mathf.Clamp(row, 0, rowHeights.Count - 2);
         Vector2 tl = Aspect.TransformFromRect(new Vector2(columnWidths[column], rowHeights[row]), container);
         Vector2 br = Aspect.TransformFromRect(new Vector2(columnWidths[column + 1], rowHeights[row + 1]), container);
         return new Rect(tl.x + shrinkCellPixels.x/2, tl.y + shrinkCellPixels.y/2, br.x - tl.x - shrinkCellPixels.x, br.y - tl.y - shrinkCellPixels.y);        
@@ -219,7 +219,7 @@ public class TableSettings{
 
     public Rect GetRectColumn(Rect container, int column)
     {
-        column = Mathf.Clamp(column, 0, columnWidths.Count - 1);
+        column = Mathf.Clamp(column, 0, columnWidths.Count - 2);
         Vector2 tl = Aspect.TransformFromRect(new Vector2(columnWidths[column], 0), container);
         Vector2 br = Aspect.TransformFromRect(new Vector2(columnWidths[column + 1], 1), container);
         return new Rect(tl.x + shrinkRowPixels.x / 2, tl.y + shrinkRowPixels.y / 2, br.x - tl.x - shrinkRowPixels.x, br.y - tl.y - shrinkRowPixels.y);
@@ -227,7 +227,7 @@ public class TableSettings{
 
     public Rect GetRectRow(Rect container, int row)
     {
-        row = Mathf.Clamp(row, 0, rowHeights.Count - 1);
+        row = Mathf.Clamp(row, 0, rowHeights.Count - 2);
         Vector2 tl = Aspect.TransformFromRect(new Vector2(0, rowHeights[row]), container);
         Vector2 br = Aspect.TransformFromRect(new Vector2(1, rowHeights[row + 1]), container);
         return new Rect(tl.x + shrinkRowPixels.x / 2, tl.y + shrinkRowPixels.y / 2, br.x - tl.x - shrinkRowPixels.x, br.y - tl.y - shrinkRowPixels.y);

@@ -206,7 +206,7 @@ public class TrafficLightControl : TrafficControl
 			}
 			
 			// For each light, create lines.
-			int difflanes = -1;
+			int difflanes = int.MinValue;
 			// Lane width over the full road width; e.g. mesh width 6 with 3 internal lanes gives 4
 			// per lane.
 			float width = roadMeshWidth * 2.0f / (float)intersection.internalLaneCount;

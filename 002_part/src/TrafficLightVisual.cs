@@ -68,11 +68,11 @@ public class TrafficLightVisual : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// While culled, glows stay off; the current colour is reapplied when visible again.
+	/// The current colour is reapplied, so the glows are off while culled and on when visible again.
 	/// </summary>
 	private void OnCullGraphics(bool on) {
 		visible = on;
-		if(on) SetColor(currentColor);
+		SetColor(currentColor);
 	}
 
     void Update() {

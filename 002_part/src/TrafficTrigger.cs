@@ -11,8 +11,7 @@ public class TrafficTrigger : MonoBehaviour {
 
 	void Start () {
 		gameObject.layer = LayerMask.NameToLayer("ZebraTrigger");
-		// One list per connection, sized at Start; connections added with Add afterwards have no
-		// list and OccupiedConnections would index past the end.
+		// One list per connection, sized at Start; Add grows it for connections added afterwards.
 		connectionInsiders = new List<Vehicle>[matchingConnections.Length];
 		for (int i = 0; i < connectionInsiders.Length; i++) {
 			connectionInsiders[i] = new List<Vehicle>();
@@ -23,6 +22,10 @@ public class TrafficTrigger : MonoBehaviour {
 		List<TrafficLightConnection> tmp = new List<TrafficLightConnection>(matchingConnections);
 		tmp.Add (c);
 		matchingConnections = tmp.ToArray();
+		if(connectionInsiders != null) {
+			System.Array.Resize(ref connectionInsiders, matchingConnections.Length);
+			connectionInsiders[connectionInsiders.Length - 1] = new List<Vehicle>();
+		}
 	}
 
 	public List<TrafficLightConnection> OccupiedConnections(){

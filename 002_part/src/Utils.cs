@@ -12,9 +12,8 @@ public class Utils
         {
             if(_empty == null)
             {
-                // This takes the current GUI.skin object itself, not a copy, so every style change
-                // below also applies to that skin.
-                _empty = GUI.skin;
+                // A copy of the current GUI.skin, so the style changes below leave that skin as it is.
+                _empty = (GUISkin)Object.Instantiate(GUI.skin);
                 // This replaces any custom styles the skin already had with exactly these eight,
                 // and each one draws nothing.
                 _empty.customStyles = new GUIStyle[8];
@@ -69,7 +68,7 @@ public class Utils
 
     public static void SetEmptySkin()
     {
-        if (_empty == null)
+        if (GUI.skin != emptySkin)
         {
             GUI.skin = emptySkin;
         }

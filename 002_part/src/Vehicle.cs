@@ -577,9 +577,9 @@ public class SoundEffectsPlayer : MonoBehaviour
 		var gs = engine.currentSpeed;
 		if (brakeSrc == null)
 		{
-			// The brake sound starts above 45 km/h whenever the vertical input is below 0.9, and
+			// The brake sound starts above 45 km/h whenever the vertical input is below zero, and
 			// stops once the input is back at zero or more.
-			if (gs > 45f && Input.GetAxis("Vertical") < 0.9f)
+			if (gs > 45f && Input.GetAxis("Vertical") < 0f)
 			{
 				brakeSrc = AudioManager.PlayClip(brakeSound, 0.7f, transform);
 				brakeSrc.priority = 1;

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Object (Unity engine): names, instance ids, destruction at the end of the frame,
-// destroyed objects comparing equal to null, Instantiate copying a GameObject tree, and scene-wide lookups.
+// destroyed objects comparing equal to null, Instantiate copying a GameObject tree or an asset, and scene-wide lookups.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -73,6 +73,14 @@ namespace UnityEngine
 		static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
 		{
 			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
+			if (source == null && !ReferenceEquals(original, null) && !(original is Component))
+			{
+				// An asset (a skin, a material …) is copied field by field.
+				Object asset = (Object)Activator.CreateInstance(original.GetType(), true);
+				CopyFields(original, asset, new Dictionary<Object, Object>(ReferenceComparer.Instance));
+				asset.name = original.name + "(Clone)";
+				return asset;
+			}
 			if (source == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceComparer.Instance);
 			GameObject copy = CopyTree(source, null, map);

@@ -202,9 +202,25 @@ public class LevelTests : EngineTest, IDisposable
 		Engine.Run(1);
 		Assert.Contains((AudioSource[])UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)),
 			s => s.isPlaying && s.name.StartsWith("__AudioChannel__ environment") && s.clip.name.StartsWith("environment_"));
+		// An ambient source with a clip list of its own, silent after Awake, plays the clip it must have at least once.
+		RandomAudioSource ambient = GameObject.Find("Ambient 0").GetComponent<RandomAudioSource>();
+		ambient.picks = new[] { new AudioPick { clip = new AudioClip("environment_wind", 4f), odds = 0f } };
+		UnityEngine.Object.Instantiate(ambient.gameObject);
+		Engine.Run(1.1f);
+		Assert.True(Source("environment_wind").isPlaying);
+		// A scene source on the music layer keeps its own volume under the layer's, also through a fade.
+		AudioSource radio = new GameObject("Radio").AddComponent<AudioSource>();
+		radio.clip = new AudioClip("music_radio", 5f);
+		radio.volume = 0.8f;
 		Program.Command("press CameraSwitch");
 		Program.Command("press CameraSwitch");
 		Assert.Equal(1f, music.volume);
+		Assert.Equal(0.8f, radio.volume);
+		AudioManager.FadeVolumeTo(AudioLayer.music, 0.5f, 1f);
+		Engine.Run(0.5f);
+		Assert.InRange(radio.volume, 0.55f, 0.65f);
+		Engine.Run(0.6f);
+		Assert.True(radio.volume == 0.4f && music.volume == 0.5f);
 		AudioSource idle = Source("sfx_engine_idle");
 		Assert.True(idle.isPlaying);
 		// The church bell rings for four lengths of its 3 s clip.

@@ -61,6 +61,12 @@ public class MenuTests : EngineTest
 		Start(NoServer, "00_Dummy");
 		Engine.Run(0.1f);
 		Assert.Equal("01_StartScreen", Scene);
+		// The screen's Master2D, switched off and on again, still places what the screen draws.
+		Master2D master = (Master2D)Object.FindObjectOfType(typeof(Master2D));
+		master.enabled = false;
+		master.enabled = true;
+		Engine.Run(0.1f);
+		Assert.NotNull(Item("Start"));
 		Assert.Contains("pageTracker._trackEvent(application, start, , 0)", Engine.externalCalls);
 		Assert.NotNull(GameObject.Find("Stats"));
 	}
@@ -169,6 +175,9 @@ public class MenuTests : EngineTest
 		Assert.True(ShowsWithin(1f, "Er hangt een dichte mist boven de stad"));
 		Assert.NotNull(Item("   De Mist wordt geladen..."));
 		Assert.NotNull(Item("LOADINGBAR"));
+		// The bar draws with a copy of the skin that has no scrollbars; the built-in skin keeps its own.
+		GUI.skin = null;
+		Assert.NotSame(GUIStyle.none, GUI.skin.verticalScrollbar);
 		Assert.True(ShowsWithin(2f, "Start Missie"));
 		Command("key Space");
 		Engine.Run(1f);
@@ -220,6 +229,8 @@ public class MenuTests : EngineTest
 		GameOver.total = 95.5f;
 		Start(site.Url, "07_SubmitScore");
 		Engine.Run(0.5f);
+		// With the keys off for typing, the list of buttons on screen is still made anew each frame.
+		Assert.Equal(2, ((System.Collections.IList)typeof(ButtonManager).GetField("currentButtons", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Count);
 		Submit("Jan", "jan.example.nl");
 		Assert.NotNull(Item("Het emailadres is onjuist"));
 		Assert.Equal("Jan", SubmitScore.playerName);

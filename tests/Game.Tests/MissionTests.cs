@@ -291,5 +291,10 @@ public class MissionTests : EngineTest, IDisposable
 		Engine.Frame();
 		Assert.False(car.braking);
 		Assert.True(Until(() => car.braking, 0.6f));
+		// Sober again, the view stops changing and the blur is off.
+		alcohol.drunken = false;
+		float fov = view.fieldOfView;
+		Engine.Run(1);
+		Assert.True(view.fieldOfView == fov && !view.GetComponent<MotionBlur>().enabled);
 	}
 }

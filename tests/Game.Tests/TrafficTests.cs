@@ -159,6 +159,10 @@ public class TrafficTests : EngineTest
 		Transform player = Enter();
 		PriorityIntersectionControl crossing = One<PriorityIntersectionControl>();
 		NavigationPoint side = crossing.affectedNavigationPoints.Single(p => p != crossing.priorityA && p != crossing.priorityB);
+		// A lane added to the side road's trigger while the level runs is tracked as well.
+		TrafficTrigger trigger = crossing.trafficTriggers.First(t => t.matchingConnections[0].connection.source == side);
+		trigger.Add(trigger.matchingConnections[0]);
+		Assert.Empty(trigger.OccupiedConnections());
 		// The player's car stands on the priority road, in the lane into the crossing from the south.
 		player.position = new Vector3(-118f, 0.7f, 68f);
 		AIControl car = Drive("W-C 30 > W", side.name, PlanType.random);
@@ -200,6 +204,17 @@ public class TrafficTests : EngineTest
 		Assert.InRange(first.targetSpeed, 28f, 32f);
 		Assert.True(second.currentSpeed < 10f);
 		Assert.InRange((first.transform.position - second.transform.position).magnitude, 7.2f, 16f);
+
+		// A start point with a single way out gets its car, also when it is the last one left.
+		AISpawner spawner = One<AISpawner>();
+		NavigationPoint start = All<NavigationPoint>().First(p => p.neighbours.Length > 0 && !p.blocked && !p.neighbours[0].destination.blocked);
+		start.neighbours = start.neighbours.Take(1).ToArray();
+		System.Reflection.FieldInfo points = typeof(AISpawner).GetField("points", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		points.SetValue(spawner, new System.Collections.Generic.List<NavigationPoint> { start, start });
+		spawner.SpawnCar(cars.Length, spawner.aiPrefabs[0].prefab);
+		points.SetValue(spawner, new System.Collections.Generic.List<NavigationPoint> { start });
+		spawner.SpawnCar(cars.Length + 1, spawner.aiPrefabs[0].prefab);
+		Assert.Equal(cars.Length + 2, All<AIControl>().Length);
 	}
 
 	[Fact]
@@ -252,10 +267,13 @@ public class TrafficTests : EngineTest
 	{
 		Enter();
 		Transform cyclist = One<CyclistControl>().transform;
+		// A second one, 1.5 m left of the same lane, keeps to its side.
+		Transform left = ((GameObject)UnityEngine.Object.Instantiate(cyclist.gameObject, new Vector3(1.5f, 0f, 56f), Quaternion.identity)).transform;
 		Vector3 from = cyclist.position;
 		Engine.Run(1f);
 		Assert.InRange((cyclist.position - from).magnitude, 4.0f, 4.3f);
 		Assert.InRange(cyclist.position.x, 4.4f, 5.6f);
+		Assert.InRange(left.position.x, 1.0f, 2.0f);
 		// At the crossing it takes the right turn, of right and straight on.
 		Assert.True(Until(() => cyclist.position.x > 12f, 6f));
 		Assert.InRange(cyclist.position.z, 74f, 76f);
