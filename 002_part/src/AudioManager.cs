@@ -298,7 +298,7 @@ public class AudioManager : MonoBehaviour
 		for(int i = 0; i < asa.Count; ++i)
 		{
 			AudioSource aud = asa[i] as AudioSource;
-			// Scene sources end at their own volume at the end level; pooled ones at their desired volume.
+			// Scene sources end at their own volume under the end level; pooled ones at their desired volume.
 			if(aud && aud.name.IndexOf(Channel.channelNamePrefix) == -1)
 				SetVolumeFor(aud, SceneVolume(aud));
 		}
