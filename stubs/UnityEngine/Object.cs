@@ -73,7 +73,7 @@ namespace UnityEngine
 		static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
 		{
 			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-			if (source == null && !ReferenceEquals(original, null) && !(original is Component))
+			if (source == null && !ReferenceEquals(original, null))
 			{
 				// An asset (a skin, a material …) is copied field by field.
 				Object asset = (Object)Activator.CreateInstance(original.GetType(), true);

@@ -1,5 +1,7 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -230,7 +232,7 @@ public class MenuTests : EngineTest
 		Start(site.Url, "07_SubmitScore");
 		Engine.Run(0.5f);
 		// With the keys off for typing, the list of buttons on screen is still made anew each frame.
-		Assert.Equal(2, ((System.Collections.IList)typeof(ButtonManager).GetField("currentButtons", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Count);
+		Assert.Equal(2, ((IList)typeof(ButtonManager).GetField("currentButtons", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Count);
 		Submit("Jan", "jan.example.nl");
 		Assert.NotNull(Item("Het emailadres is onjuist"));
 		Assert.Equal("Jan", SubmitScore.playerName);

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -209,10 +211,10 @@ public class TrafficTests : EngineTest
 		AISpawner spawner = One<AISpawner>();
 		NavigationPoint start = All<NavigationPoint>().First(p => p.neighbours.Length > 0 && !p.blocked && !p.neighbours[0].destination.blocked);
 		start.neighbours = start.neighbours.Take(1).ToArray();
-		System.Reflection.FieldInfo points = typeof(AISpawner).GetField("points", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-		points.SetValue(spawner, new System.Collections.Generic.List<NavigationPoint> { start, start });
+		FieldInfo points = typeof(AISpawner).GetField("points", BindingFlags.NonPublic | BindingFlags.Instance);
+		points.SetValue(spawner, new List<NavigationPoint> { start, start });
 		spawner.SpawnCar(cars.Length, spawner.aiPrefabs[0].prefab);
-		points.SetValue(spawner, new System.Collections.Generic.List<NavigationPoint> { start });
+		points.SetValue(spawner, new List<NavigationPoint> { start });
 		spawner.SpawnCar(cars.Length + 1, spawner.aiPrefabs[0].prefab);
 		Assert.Equal(cars.Length + 2, All<AIControl>().Length);
 	}
