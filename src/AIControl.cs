@@ -40,7 +40,7 @@ public class AIControl : MonoBehaviour, Vehicle, DistanceEntry {
     List<Transform> wheels;
     Transform trans;
     bool _wait;
-    bool _tl;
+    bool _heldByLight;
     static DistanceTable distances;
     static Dictionary<string, int> dm;
 
@@ -59,7 +59,7 @@ public class AIControl : MonoBehaviour, Vehicle, DistanceEntry {
     public float currentBrakeDistance {
         get {
             // Converts km/h to m/s before the lookup; for example, 36 km/h becomes 10 m/s.
-            return Constants.BrakeDistance(realSpeed * 0.2777778f);
+            return Constants.BrakeDistance(realSpeed * Constants.kmphToMps);
         }
     }
 
@@ -138,7 +138,7 @@ public class AIControl : MonoBehaviour, Vehicle, DistanceEntry {
     public bool waiting {
         get {
             // Blocked by the player, not held by a red or orange light, and nearly stopped.
-            return _wait && !_tl && currentSpeed < 0.1f;
+            return _wait && !_heldByLight && currentSpeed < 0.1f;
         }
     }
 
@@ -235,8 +235,8 @@ public class AIControl : MonoBehaviour, Vehicle, DistanceEntry {
 
     float BrakeForTrafficLights() {
         TrafficLight tl = TrafficControl.FindLight(nextConnection);
-        _tl = tl != null && (tl.color == LightColor.red || tl.color == LightColor.orange);
-        if (_tl) {
+        _heldByLight = tl != null && (tl.color == LightColor.red || tl.color == LightColor.orange);
+        if (_heldByLight) {
             // At red or orange, speed falls to 0 as the front reaches the connection end. For
             // example, 12 away with length 2 and lookAhead 20 gives half speed.
             return Mathf.Clamp01((distanceToNext - length) / lookAhead) * targetSpeed;

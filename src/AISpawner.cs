@@ -122,15 +122,15 @@ public class AISpawner : MonoBehaviour
 	/// </summary>
 	public void SpawnCar(int cnt, GameObject prefab)
 	{
-		NavigationPoint point1;
+		NavigationPoint startPoint;
 		do {
-			point1 = Utils.PickRandomAndRemove<NavigationPoint>(points);
+			startPoint = Utils.PickRandomAndRemove<NavigationPoint>(points);
 		}
-		while(point1.blocked && points.Count > 0);
-		if(point1.blocked)
+		while(startPoint.blocked && points.Count > 0);
+		if(startPoint.blocked)
 			return;
 		NavigationConnection conn;
-		var cScope = new List<NavigationConnection>(point1.neighbours);
+		var cScope = new List<NavigationConnection>(startPoint.neighbours);
 		do
 		{
 			conn = Utils.PickRandomAndRemove(cScope);

@@ -226,8 +226,8 @@ public class AudioManager : MonoBehaviour
 	{
 		instance.layerToVolume[(int)al] = volume;
 		
-		AudioSource[] auss = (AudioSource[])FindObjectsOfType(typeof(AudioSource));
-		foreach(AudioSource aus in auss)
+		AudioSource[] allSources = (AudioSource[])FindObjectsOfType(typeof(AudioSource));
+		foreach(AudioSource aus in allSources)
 		{
 			if(aus.name.IndexOf(Channel.channelNamePrefix) == -1 && aus.clip != null && MapFileNameToLayer(aus.clip.name) == al)
 			{
@@ -261,14 +261,14 @@ public class AudioManager : MonoBehaviour
 		chan.fading = true;
 		
 		//Try to reuse this in the loop
-		AudioSource[] asas = (AudioSource[])FindObjectsOfType(typeof(AudioSource));
-		ArrayList asa = new ArrayList();
-		foreach(AudioSource aud in asas)
+		AudioSource[] allSources = (AudioSource[])FindObjectsOfType(typeof(AudioSource));
+		ArrayList layerSources = new ArrayList();
+		foreach(AudioSource aud in allSources)
 		{
 			if(aud.clip != null)
 				if(MapFileNameToLayer(aud.clip.name) == al)
 				{
-					asa.Add(aud);
+					layerSources.Add(aud);
 				}
 		}
 		
@@ -279,7 +279,7 @@ public class AudioManager : MonoBehaviour
 		{
 			// Example: from 1 to 0 over 2 seconds gives 0.5 after one second.
 			layerToVolume[(int)al] = Mathf.Lerp(from, to, (Time.realtimeSinceStartup - startTime) / time);
-			foreach(AudioSource aud in asa)
+			foreach(AudioSource aud in layerSources)
 			{
 				if(aud && aud.name.IndexOf(Channel.channelNamePrefix) == -1)
 				{
@@ -295,9 +295,9 @@ public class AudioManager : MonoBehaviour
 			yield return 1;
 		}
 		layerToVolume[(int)al] = to;
-		for(int i = 0; i < asa.Count; ++i)
+		for(int i = 0; i < layerSources.Count; ++i)
 		{
-			AudioSource aud = asa[i] as AudioSource;
+			AudioSource aud = layerSources[i] as AudioSource;
 			// Scene sources end at their own volume under the end level; pooled ones at their desired volume.
 			if(aud && aud.name.IndexOf(Channel.channelNamePrefix) == -1)
 				SetVolumeFor(aud, SceneVolume(aud));
@@ -333,8 +333,8 @@ public class AudioManager : MonoBehaviour
 	
 	internal static float GetVolumeFor(AudioLayer l, float desiredVolume)
 	{
-		float masterVolume = instance.layerToVolume[(int)l];
-		return masterVolume * desiredVolume * AudioManager.masterVolume;
+		float layerVolume = instance.layerToVolume[(int)l];
+		return layerVolume * desiredVolume * AudioManager.masterVolume;
 	}
 	
 	private static float SceneVolume(AudioSource src)
@@ -358,8 +358,8 @@ public class AudioManager : MonoBehaviour
 	{
 		Channel c = instance.layerToChannel[(int)l];
 		c.StopAll();
-		AudioSource[] asss = (AudioSource[])FindObjectsOfType(typeof(AudioSource));
-		foreach(AudioSource aus in asss)
+		AudioSource[] allSources = (AudioSource[])FindObjectsOfType(typeof(AudioSource));
+		foreach(AudioSource aus in allSources)
 		{
 			if(aus.clip != null && MapFileNameToLayer(aus.clip.name) == l)
 			{

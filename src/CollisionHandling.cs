@@ -15,7 +15,7 @@ public class CollisionHandling : MonoBehaviour {
 	public Renderer crashGraphic;
 	bool gracing = false;
 	bool gracingOffRoad = false;
-	float count = 0;
+	float overtakeTime = 0;
 
 	void Start()
 	{
@@ -30,9 +30,9 @@ public class CollisionHandling : MonoBehaviour {
 	{
 		if(!gracing)
 		{
-			float t = engine.currentSpeed - engine.allowedSpeed;
-			if(t >= 7f)
-				trafficViol.Add(new Violation(ViolationType.speedingHidden, t));
+			float overSpeed = engine.currentSpeed - engine.allowedSpeed;
+			if(overSpeed >= 7f)
+				trafficViol.Add(new Violation(ViolationType.speedingHidden, overSpeed));
 		}
 	}
 
@@ -45,8 +45,8 @@ public class CollisionHandling : MonoBehaviour {
 				Vehicle veh = (Vehicle)col.gameObject.GetComponent(typeof(Vehicle));
 				// Magnitude of the velocity difference; above 20 it is a fatal crash, otherwise a
 				// damage violation.
-				float dirFactor = (transform.forward * engine.currentSpeed - aic.transform.forward * veh.currentSpeed).magnitude;
-				if(dirFactor > 20f)
+				float relativeSpeed = (transform.forward * engine.currentSpeed - aic.transform.forward * veh.currentSpeed).magnitude;
+				if(relativeSpeed > 20f)
 				{
 					aic.EnablePhysics();
 					GameEventSender.SendEvent(GameEvent.gameover, ViolationType.damage.ToString(), col.gameObject.tag);
@@ -139,8 +139,8 @@ public class CollisionHandling : MonoBehaviour {
 		RaycastHit hit;
 		// Casts 5 units to the left; a same-direction AI car being passed there while not on a
 		// lane split builds up the overtake timer.
-		bool t = Physics.Raycast(transform.position, -transform.right, out hit, 5f, Utils.GetLayer("Vehicle"));
-		if(t)
+		bool vehicleOnLeft = Physics.Raycast(transform.position, -transform.right, out hit, 5f, Utils.GetLayer("Vehicle"));
+		if(vehicleOnLeft)
 		{
 			if(Vector3.Dot(hit.transform.forward, transform.forward) > 0.7)
 			{
@@ -148,19 +148,19 @@ public class CollisionHandling : MonoBehaviour {
 				if(aic != null)
 				{
 					if(!aic.onLaneSplit && aic.currentSpeed < engine.currentSpeed)
-						count += Time.deltaTime;
+						overtakeTime += Time.deltaTime;
 					else
-						count = 0;
+						overtakeTime = 0;
 				}
 				else
-					count = 0;
+					overtakeTime = 0;
 			}
 			else
-				count = 0;
+				overtakeTime = 0;
 		}
 		else
-			count = 0;
-		if(count > overtakeDurationTimer && Time.time - lastOvertake > overtakeGraceTime)
+			overtakeTime = 0;
+		if(overtakeTime > overtakeDurationTimer && Time.time - lastOvertake > overtakeGraceTime)
 		{
 			lastOvertake = Time.time;
 			trafficViol.Add(new Violation(ViolationType.rightOvertake));
@@ -169,7 +169,7 @@ public class CollisionHandling : MonoBehaviour {
 
 	void LateUpdate()
 	{
-		float t = engine.currentSpeed - engine.allowedSpeed;
+		float overSpeed = engine.currentSpeed - engine.allowedSpeed;
 		CheckOvertake();
 		float z = CurrentZone();
 		// A zone change of more than 10 starts a speeding grace period so the driver has time to
@@ -180,8 +180,8 @@ public class CollisionHandling : MonoBehaviour {
 				StartCoroutine(GracePeriod(speedingGraceTime));
 			currentZone = z;
 		}
-		if(t > 30f && !gracing)
-			trafficViol.Add(new Violation(ViolationType.speedingHidden, t));
+		if(overSpeed > 30f && !gracing)
+			trafficViol.Add(new Violation(ViolationType.speedingHidden, overSpeed));
 		if(z < 3f && !gracingOffRoad)
 			StartCoroutine(OffRoadTrigger());
 	}

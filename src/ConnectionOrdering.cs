@@ -12,10 +12,10 @@ public class ConnectionOrdering : IComparer<Vector3>
 	
 	public static float CalculateAngle(Vector3 vector){
 		vector.y = 0f;
-		Vector3 rhsNormal = vector.normalized;
-		float angle = Vector3.Angle(rhsNormal, Vector3.forward);
+		Vector3 direction = vector.normalized;
+		float angle = Vector3.Angle(direction, Vector3.forward);
 		
-		if(Vector3.Dot(rhsNormal, Vector3.right) < 0){
+		if(Vector3.Dot(direction, Vector3.right) < 0){
 			return 360 - angle;
 		}
 		
