@@ -84,7 +84,7 @@ public class CurveObject : MonoBehaviour
 				if(prv < 0)
 					prv = points.Length - 1;
 
-				nxt = (nxt) % points.Length;
+				nxt = nxt % points.Length;
 			}
 
 			if(prv >= 0)
@@ -221,8 +221,8 @@ public class PointHandle
 	{
 		get
 		{
-            float d_o = distanceOfStartToCenter == 0f ? 1f : distanceOfStartToCenter;
-			return position + d_o * directionToPrevious;
+            float startDistance = distanceOfStartToCenter == 0f ? 1f : distanceOfStartToCenter;
+			return position + startDistance * directionToPrevious;
 		}
 		set
 		{
@@ -234,8 +234,8 @@ public class PointHandle
 	{
 		get
 		{
-            float d_o = distanceOfEndToCenter == 0f ? 1f : distanceOfEndToCenter;
-			return position + d_o * directionToNext;
+            float endDistance = distanceOfEndToCenter == 0f ? 1f : distanceOfEndToCenter;
+			return position + endDistance * directionToNext;
 		}
 		set
 		{
@@ -247,12 +247,12 @@ public class PointHandle
 		get
 		{
 
-            float d_o = distanceOfStartToCenter == 0f ? 1f : distanceOfStartToCenter;
+            float startDistance = distanceOfStartToCenter == 0f ? 1f : distanceOfStartToCenter;
             // ctrlIn is a fraction of the start distance measured from the start point. Start
             // distance 2 with ctrlIn 0.25 puts the control 1.5 from centre. A zero or NaN value
             // puts it at the centre.
-            float c_o = 1f - (ctrlIn == 0f || float.IsNaN(ctrlIn) ? 1f : ctrlIn);
-			return position + d_o * c_o * directionToPrevious;
+            float controlFraction = 1f - (ctrlIn == 0f || float.IsNaN(ctrlIn) ? 1f : ctrlIn);
+			return position + startDistance * controlFraction * directionToPrevious;
 		}
 		set
 		{
@@ -265,9 +265,9 @@ public class PointHandle
 	{
 		get
 		{
-            float d_o = distanceOfEndToCenter == 0f ? 1f : distanceOfEndToCenter;
-            float c_o = 1f - (ctrlOut == 0f || float.IsNaN(ctrlOut) ? 1f : ctrlOut);
-			return position + d_o * c_o * directionToNext;
+            float endDistance = distanceOfEndToCenter == 0f ? 1f : distanceOfEndToCenter;
+            float controlFraction = 1f - (ctrlOut == 0f || float.IsNaN(ctrlOut) ? 1f : ctrlOut);
+			return position + endDistance * controlFraction * directionToNext;
 		}
 		set
 		{

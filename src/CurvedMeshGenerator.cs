@@ -14,23 +14,23 @@ public class CurvedMeshGenerator : RoadMeshGenerator
 	
 	void Curve(RoadNode node){
 		
-		bool dh = node.neighbourData.Count == 1;
+		bool deadEnd = node.neighbourData.Count == 1;
 		
 		Vector3 thisLoc = node.transform.position;
 		Vector3 neighLoc = (Vector3)node.neighbourData[0]["ConnectionPoint"];
 		float texStart = 0f;
-		if(((Hashtable)node.neighbourData[0]).Contains("TexCoord"))
-			texStart = (float)((Hashtable)node.neighbourData[0])["TexCoord"];
-		if(((Hashtable)node.neighbourData[0]).Contains("AltCoord"))
-			texStart = (float)((Hashtable)node.neighbourData[0])["AltCoord"];
+		if(node.neighbourData[0].Contains("TexCoord"))
+			texStart = (float)node.neighbourData[0]["TexCoord"];
+		if(node.neighbourData[0].Contains("AltCoord"))
+			texStart = (float)node.neighbourData[0]["AltCoord"];
 		Vector3 otherLoc;
 		float texEnd = 0f;
-		if(!dh){
+		if(!deadEnd){
 			otherLoc = (Vector3)node.neighbourData[1]["ConnectionPoint"];
-			if(((Hashtable)node.neighbourData[1]).Contains("TexCoord"))
-				texEnd = (float)((Hashtable)node.neighbourData[1])["TexCoord"];
-			if(((Hashtable)node.neighbourData[1]).Contains("AltCoord"))
-				texEnd = (float)((Hashtable)node.neighbourData[1])["AltCoord"];
+			if(node.neighbourData[1].Contains("TexCoord"))
+				texEnd = (float)node.neighbourData[1]["TexCoord"];
+			if(node.neighbourData[1].Contains("AltCoord"))
+				texEnd = (float)node.neighbourData[1]["AltCoord"];
 		}else{
 			otherLoc = thisLoc;
 			texEnd = texStart + (neighLoc - thisLoc).magnitude * target.texturePerMeter;
@@ -42,7 +42,7 @@ public class CurvedMeshGenerator : RoadMeshGenerator
 		Bezier curve = new Bezier(neighLoc, neighLoc + (thisLoc - neighLoc)*node.sharpness, otherLoc + (thisLoc - otherLoc)*node.sharpness, otherLoc);
 		
 		int prevIndex = target.AddVertexStrip(curve.Evaluate(0f), Vector3.Cross(Vector3.up, curve.Derivative(0f)).normalized, texStart, node.tiltIn);
-		((Hashtable)node.neighbourData[0]).Add("Index", prevIndex);
+		node.neighbourData[0].Add("Index", prevIndex);
 		
 		for(int i = 0; i < node.segments; i++){
 			
@@ -55,8 +55,8 @@ public class CurvedMeshGenerator : RoadMeshGenerator
 			prevIndex = target.AddQuadStrip(prevIndex, location, normal, Mathf.Lerp(texStart, texEnd, (float)(i+1)/(float)node.segments), Mathf.Lerp(node.tiltIn, node.tiltOut, (float)(i+1)/(float)node.segments));
 		}
 		
-		if(!dh){
-			((Hashtable)node.neighbourData[1]).Add("Index", prevIndex);
+		if(!deadEnd){
+			node.neighbourData[1].Add("Index", prevIndex);
 		}
 	}
 	
@@ -95,7 +95,7 @@ public class CurvedMeshGenerator : RoadMeshGenerator
 	
 	static bool TryAdd(List<Vector3> a, List<Vector3> b){
 		Vector3 endA = a[a.Count - 1];
-		Vector3 endA1 = b[b.Count - 1];
+		Vector3 endB = b[b.Count - 1];
 		Vector3 startB = b[0];
 		
 		if(endA == startB){
@@ -103,7 +103,7 @@ public class CurvedMeshGenerator : RoadMeshGenerator
 			a.AddRange(b);
 			return true;
 		}
-		if(endA == endA1){
+		if(endA == endB){
 			a.RemoveAt(a.Count - 1);
 			b.Reverse();
 			a.AddRange(b);

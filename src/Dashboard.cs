@@ -22,7 +22,7 @@ public class Dashboard : MonoBehaviour
 	Texture2D policePic;
 	
 	void Start() {
-		player = GameObject.FindWithTag("Player").GetComponent<MotorEngineControl>() as MotorEngineControl;
+		player = GameObject.FindWithTag("Player").GetComponent<MotorEngineControl>();
 		master = player;
 		viols = GameObject.FindWithTag("Player").GetComponent<TrafficViolations>();
 		policePic = stop;

@@ -45,7 +45,7 @@ public class DistanceTable {
 				for (int j = i + 1; j < allObjects.Count; j++) {
 					float dist = Vector3.Distance(allObjects[i].position, allObjects[j].position);
 					table[allObjects[i]][allObjects[j]] = dist;
-					table[(allObjects[j])][(allObjects[i])] = dist;
+					table[allObjects[j]][allObjects[i]] = dist;
 				}
 			}
 		}

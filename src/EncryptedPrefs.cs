@@ -12,7 +12,7 @@ public class EncryptedPrefs
 	/// <summary>
 	/// Keys and values must not contain '|', or loading pairs them wrongly.
 	/// </summary>
-	private const char mainSep = (char)124;  // '|' char
+	private const char mainSep = '|';
 
     private static Dictionary<string, string> content = new Dictionary<string, string>();
 

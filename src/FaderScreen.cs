@@ -5,7 +5,7 @@ public class FaderScreen : MonoBehaviour {
 
 	public Texture2D fadeTexture;
 	public Color fadeColor = Color.black;
-	public int fadeDepth = -1000;
+	public int fadeDepth = Fader.fadeDepth;
 
 	void OnGUI() {
 		// Depth is set on each call because IMGUI reads it per OnGUI call.

@@ -15,13 +15,13 @@ public class Flash : MonoBehaviour {
     MotorEngineControl player;
     Transform playerT;
     Transform me;
-    TrafficViolations violin;
+    TrafficViolations trafficViolations;
 
     void Start() {
         me = transform;
         player = GameObject.FindWithTag("Player").GetComponentInChildren<MotorEngineControl>();
         playerT = player.transform;
-        violin = (TrafficViolations)player.GetComponent(typeof(TrafficViolations));
+        trafficViolations = (TrafficViolations)player.GetComponent(typeof(TrafficViolations));
     }
 
     IEnumerator DoFlash(float speed) {
@@ -31,7 +31,7 @@ public class Flash : MonoBehaviour {
             Fader.color = Color.white;
             Fader.Clear();
             Coroutine flash = Fader.FlashTo(0.5f, 0.1f);
-            violin.Add(new Violation(ViolationType.speeding, speed));
+            trafficViolations.Add(new Violation(ViolationType.speeding, speed));
             AudioManager.PlayClip(flashSound, 1f, playerT);
             yield return flash;
             Fader.color = Color.black;

@@ -9,7 +9,7 @@ public static class GUIStyles
 {
 	static Master2D master = null;
 
-	// stand-ins for names the skin lacks, one per name so changes made in place are kept
+	// placeholder styles for names the skin lacks, one per name so changes made in place are kept
 	static Dictionary<string, GUIStyle> missing = new Dictionary<string, GUIStyle>();
 
 	public static GUIStyle GetStyle(string name)

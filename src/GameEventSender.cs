@@ -81,10 +81,10 @@ public class GameEventSender
 
 		// Swaps in a different hash key for this signature and restores it at once so other
 		// hashing is unaffected.
-		string floep = Support.hashKey;
+		string savedHashKey = Support.hashKey;
 		Support.hashKey	= "YOUR_EVENT_HASH_KEY";
 		string hash = Support.GetHash(evtString);
-		Support.hashKey = floep;
+		Support.hashKey = savedHashKey;
 		
 		string myurl = Highscores.location+"?action=submitevent";
 		WWWForm form = new WWWForm();

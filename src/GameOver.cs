@@ -213,11 +213,11 @@ public class GameOver : MonoBehaviour
 	{
 		Master2D.Image("CONTROLS");
 
-		string tgs = Utils.FormatTime(missionTimeGross);
-		string ts = Utils.FormatTime(missionTime);
+		string grossTimeText = Utils.FormatTime(missionTimeGross);
+		string timeText = Utils.FormatTime(missionTime);
 
 		Master2D.TextWithOutline(Master2D.Rectangle("TITLE"),
-			"Missie geslaagd in " + tgs + " seconden.",
+			"Missie geslaagd in " + grossTimeText + " seconden.",
 				GUIStyles.GetStyle("statictext_white"),
 					Color.black, new Vector2(1.0f, 1.0f));
 		
@@ -232,7 +232,7 @@ public class GameOver : MonoBehaviour
 					Color.black, new Vector2(1.0f, 1.0f));
 		
 		Master2D.TextWithOutline(Master2D.Rectangle("ENDTIME"),
-			ts,
+			timeText,
 				GUIStyles.GetStyle("white_right_24"),
 					Color.black, new Vector2(1.0f, 1.0f));
 		
@@ -254,19 +254,19 @@ public class GameOver : MonoBehaviour
 			ViolationSummary ds = summaries[summary];
 			
 			string caption = ds.preNumberText;
-			GUIStyle penaltyStyle = GUIStyles.GetStyle("statictext_green_15_left");
+			GUIStyle captionStyle = GUIStyles.GetStyle("statictext_green_15_left");
 			
-			bool bonus = ds.type == ViolationType.bonus;
+			bool isBonus = ds.type == ViolationType.bonus;
 			
-			if (!bonus)
+			if (!isBonus)
 			{
 				caption += " " + ds.count + " x " + ds.postNumberText;
-				penaltyStyle = GUIStyles.GetStyle("statictext_white_leftAlign");
+				captionStyle = GUIStyles.GetStyle("statictext_white_leftAlign");
 			}
 
 			Master2D.TextWithDropShadow(Master2D.Rectangle("TABLE", 1, row), 
 				caption,
-				penaltyStyle,
+				captionStyle,
 				Color.black,
 				new Vector2(1f, 1f));
 
@@ -274,7 +274,7 @@ public class GameOver : MonoBehaviour
 			GUI.DrawTexture(Master2D.Rectangle("TABLE", 1, row + 1), tableSeparator);
 
 			Rect iconRect = Master2D.Rectangle("TABLE", 0, row);
-			Texture2D icon = bonus ? this.bonus : exclamation;
+			Texture2D icon = isBonus ? this.bonus : exclamation;
 			float iconDx = (iconRect.width - icon.width) / 2.0f;
 			iconRect.width = icon.width;
 			iconRect.x += iconDx;
@@ -283,9 +283,9 @@ public class GameOver : MonoBehaviour
 			iconRect.y += iconDy;
 			GUI.DrawTexture(iconRect, icon);
 
-			GUIStyle valueStyle = bonus ? GUIStyles.GetStyle("statictext_green_15") : GUIStyles.GetStyle("statictext_red_15");
+			GUIStyle valueStyle = isBonus ? GUIStyles.GetStyle("statictext_green_15") : GUIStyles.GetStyle("statictext_red_15");
 			
-			if (!bonus)
+			if (!isBonus)
 			{
 				Master2D.TextWithDropShadow(Master2D.Rectangle("TABLE", 2, row),
 					"€ " + ds.fine.ToString("F0"),

@@ -109,7 +109,7 @@ public class GameTime : MonoBehaviour {
 		foreach (MonoBehaviour mb in subscribers)
         {
 			if(mb)
-            	mb.SendMessage("OnGameStart", (object)null, SendMessageOptions.DontRequireReceiver);
+            	mb.SendMessage("OnGameStart", null, SendMessageOptions.DontRequireReceiver);
         }
 	}
 	/// <summary>
@@ -126,7 +126,7 @@ public class GameTime : MonoBehaviour {
 		foreach (MonoBehaviour mb in subscribers)
         {
 			if(mb)
-            	mb.SendMessage("OnGameEnd", (object)null, SendMessageOptions.DontRequireReceiver);
+            	mb.SendMessage("OnGameEnd", null, SendMessageOptions.DontRequireReceiver);
         }
 	}
 	/// <summary>
@@ -143,7 +143,7 @@ public class GameTime : MonoBehaviour {
         	foreach (MonoBehaviour mb in subscribers)
         	{
 				if(mb)
-            		mb.SendMessage("OnPauzed", (object)null, SendMessageOptions.DontRequireReceiver);
+            		mb.SendMessage("OnPauzed", null, SendMessageOptions.DontRequireReceiver);
         	}
 		}
 	}

@@ -21,13 +21,13 @@ public class GraphicDisabler : MonoBehaviour
 		/// </summary>
 		void SetCull(bool on)
 		{
-				foreach (Renderer anim in renderers)
+				foreach (Renderer childRenderer in renderers)
 				{ 
-						anim.enabled = on;
+						childRenderer.enabled = on;
 				}
 				foreach (MonoBehaviour mb in scripts)
         		{
-					mb.SendMessage("OnCullGraphics", (object)on, SendMessageOptions.DontRequireReceiver);
+					mb.SendMessage("OnCullGraphics", on, SendMessageOptions.DontRequireReceiver);
         		}
 		}
 		
@@ -37,10 +37,10 @@ public class GraphicDisabler : MonoBehaviour
 				// The comparison uses the distance from the object tagged Player. Renderers are
 				// toggled only when crossing the range, not on every frame.
 				float d = (player.position - transform.position).magnitude;
-				bool tmp = d < range;
-				if (tmp != on)
+				bool inRange = d < range;
+				if (inRange != on)
 				{
-						on = tmp;
+						on = inRange;
 						SetCull(on);
 				}
 		}

@@ -90,27 +90,27 @@ public class Hierarchy {
 		replacement.transform.rotation = prefab.transform.rotation;
         replacement.transform.localScale = Vector3.one;
     
-        foreach(MeshRenderer curFilter in renderers) {
-            GameObject bodyPart = new GameObject(curFilter.name + " <showroom model>");
-            bodyPart.layer = curFilter.gameObject.layer;
-            bodyPart.tag = curFilter.gameObject.tag;
+        foreach(MeshRenderer sourceRenderer in renderers) {
+            GameObject bodyPart = new GameObject(sourceRenderer.name + " <showroom model>");
+            bodyPart.layer = sourceRenderer.gameObject.layer;
+            bodyPart.tag = sourceRenderer.gameObject.tag;
     
             bodyPart.transform.parent = replacement.transform;
-            bodyPart.transform.position = curFilter.transform.position;
-            bodyPart.transform.rotation = curFilter.transform.rotation;
+            bodyPart.transform.position = sourceRenderer.transform.position;
+            bodyPart.transform.rotation = sourceRenderer.transform.rotation;
             // lossyScale becomes local scale; this reproduces the part's world scale because the
             // parent has unit scale.
-            bodyPart.transform.localScale = curFilter.transform.lossyScale;
+            bodyPart.transform.localScale = sourceRenderer.transform.lossyScale;
     
             // Only renderer, mesh, layer and tag are copied; colliders, scripts and other
             // components are not.
             MeshRenderer bodyPartRenderer = (MeshRenderer)bodyPart.AddComponent(typeof(MeshRenderer));
             MeshFilter bodyPartFilter = (MeshFilter)bodyPart.AddComponent(typeof(MeshFilter));
     
-            bodyPartRenderer.materials = curFilter.sharedMaterials;
+            bodyPartRenderer.materials = sourceRenderer.sharedMaterials;
             // Each MeshRenderer needs a MeshFilter on the same object, or the next line throws on
             // a null filter.
-            MeshFilter filter = (MeshFilter)curFilter.GetComponent(typeof(MeshFilter));
+            MeshFilter filter = (MeshFilter)sourceRenderer.GetComponent(typeof(MeshFilter));
             bodyPartFilter.mesh = filter.sharedMesh;
         }
         
@@ -122,21 +122,20 @@ public class Hierarchy {
         return replacement;
     }
 
-	public static void SetLayerRecursively (GameObject obj, int layerMask) {
-		// The value is assigned to GameObject.layer, so it is a layer index (0–31), not a bit
-		// mask.
-		obj.layer = layerMask;
+	public static void SetLayerRecursively (GameObject obj, int layer) {
+		// A layer index (0–31), assigned to GameObject.layer.
+		obj.layer = layer;
 		foreach (Transform child in obj.transform) {
-			SetLayerRecursively(child.gameObject, layerMask);
+			SetLayerRecursively(child.gameObject, layer);
 		}
 	}
 
     public static Component GetComponentInParents(Transform node, System.Type t) {
         // Starts at the node itself and walks up to the root, returning the nearest match.
         for (Transform current = node.transform; current != null; current = current.parent) {
-            Component checkIfNull = current.GetComponent(t);
-            if (checkIfNull != null)
-                return checkIfNull;
+            Component component = current.GetComponent(t);
+            if (component != null)
+                return component;
         }
         return null;
     }

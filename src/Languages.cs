@@ -56,7 +56,7 @@ public class Languages : MonoBehaviour {
 			}
 		}
 	}
-	static System.Collections.IEnumerator WaitForTranslatorImpl() {
+	static IEnumerator WaitForTranslatorImpl() {
 		while(runCount > 0) {
 			yield return null;
 		}
@@ -66,7 +66,7 @@ public class Languages : MonoBehaviour {
 	}
 	
 	
-	static System.Collections.IEnumerator Download(Translator t, string address) {
+	static IEnumerator Download(Translator t, string address) {
 		WWW www = new WWW(address);
 		runCount++;
 		yield return www;
@@ -102,7 +102,7 @@ public class Languages : MonoBehaviour {
 		
 		string address = sb.ToString();
 		
-		gezeik += "\nAddress: " + address;
+		debugLog += "\nAddress: " + address;
 		
 		Translator result = new Translator(mirrorFile, address);
 		
@@ -112,7 +112,7 @@ public class Languages : MonoBehaviour {
 		
 		Coroutines.Run(Download(result, address));
 		
-		gezeik += "\nTranslator found: " + (result != null);
+		debugLog += "\nTranslator found: " + (result != null);
 		
 		return result;
 	}
@@ -136,5 +136,5 @@ public class Languages : MonoBehaviour {
 		Debug.LogWarning("Cannot find: " + subject + " (" + language + ") - Mirror language loaded, instead!");
 		return mirror;
 	}
-	static string gezeik = string.Empty;
+	static string debugLog = string.Empty;
 }
