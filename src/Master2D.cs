@@ -192,14 +192,14 @@ public class Master2D : MonoBehaviour {
     /// <summary>
     /// Both calls use the static instance, so they need a master to have woken first.
     /// </summary>
-    static public void SubscribeToResolutionUpdates(Component go)
+    static public void SubscribeToResolutionUpdates(Component component)
     {
-        instance.subscribed.Add(go);
+        instance.subscribed.Add(component);
     }
 
-    static public void UnsubscribeFromResolutionUpdates(Component go)
+    static public void UnsubscribeFromResolutionUpdates(Component component)
     {
-        instance.subscribed.Remove(go);
+        instance.subscribed.Remove(component);
     }
     void OnEnable()
     {
@@ -300,9 +300,7 @@ public class Master2D : MonoBehaviour {
     static private GUIStyle StyleImpl(Master2D src, Element2D elem)
     {
         GUIStyle style = null;
-        GUISkin skin = src.gameSkin;
-
-        skin = skin ?? GUI.skin;
+        GUISkin skin = src.gameSkin ?? GUI.skin;
 
         if (elem.style == StyleType.identifier)
         {
@@ -345,7 +343,7 @@ public class Master2D : MonoBehaviour {
     /// </summary>
     static public GUIStyle Style(string identifier, int column, int row)
     {
-        return instance.GetElement(identifier).tableSettings.GetSyle(column,row);
+        return instance.GetElement(identifier).tableSettings.GetStyle(column,row);
     }
 
     /// <summary>

@@ -147,8 +147,8 @@ public class MiniMapMarker : MonoBehaviour
 			
 			// The texture half-size plus the border is turned into a fraction of the viewport, so
 			// a clamped icon stays fully on screen.
-			float xOffset = ((currentTexture.width + borderOffset.x) / 2.0f) / (float)cam.pixelRect.width;
-			float yOffset = ((currentTexture.height + borderOffset.y) / 2.0f) / (float)cam.pixelRect.height;
+			float xOffset = ((currentTexture.width + borderOffset.x) / 2.0f) / cam.pixelRect.width;
+			float yOffset = ((currentTexture.height + borderOffset.y) / 2.0f) / cam.pixelRect.height;
 			
 			m.mark.transform.localPosition = BoxClamp(minimapPos, new Vector2(
 				camSize * ar * (1.0f - xOffset), 

@@ -63,12 +63,12 @@ public class MinimapControl : MonoBehaviour
 	private void DrawPoint(Vector2 pos, Texture2D brush)
 	{
 		int x = (int) pos.x;
-		int yCenter = (int) pos.y;
+		int y = (int) pos.y;
 		if (brush != null)
 		{
 			// Centres the brush on the point, so a 5-pixel brush starts two pixels left and below.
 			x -= brush.width / 2;
-			yCenter -= brush.height / 2;
+			y -= brush.height / 2;
 			for (int i = 0; i < brush.width; i++)
 			{
 				for (int j = 0; j < brush.height; j++)
@@ -78,21 +78,21 @@ public class MinimapControl : MonoBehaviour
 					{
 						continue;
 					}
-					if (yCenter + j < 0 || yCenter + j >= size.y)
+					if (y + j < 0 || y + j >= size.y)
 					{
 						continue;
 					}
-					Color old = map.GetPixel(x + i, yCenter + j);
+					Color old = map.GetPixel(x + i, y + j);
 					Color paint = brush.GetPixel(i, j);
 					// Alpha blend: a brush alpha of 0.25 keeps 75% of the old colour.
 					Color result = old * (1 - paint.a) + paint * paint.a;
-					map.SetPixel(x + i, yCenter + j, result);
+					map.SetPixel(x + i, y + j, result);
 				}
 			}
 		}
 		else
 		{
-			map.SetPixel(x, yCenter, Color.white);
+			map.SetPixel(x, y, Color.white);
 		}
 	}
 

@@ -76,14 +76,14 @@ public class MissionSelect : MonoBehaviour
 				completed++;
 			}
 			
-			AlphaAnimation alphanus = new AlphaAnimation();
+			AlphaAnimation boxAnimation = new AlphaAnimation();
 			// Each box fades in a little after the previous one; with a base delay of 0 and an
 			// interval of 0.1, box 3 starts at 0.3 s.
-			alphanus.delay = boxAlphaTween.delay + boxAlphaDelayInterval * i;
-			alphanus.easing = boxAlphaTween.easing;
-			alphanus.startAlpha = boxAlphaTween.startAlpha;
+			boxAnimation.delay = boxAlphaTween.delay + boxAlphaDelayInterval * i;
+			boxAnimation.easing = boxAlphaTween.easing;
+			boxAnimation.startAlpha = boxAlphaTween.startAlpha;
 			
-			boxAnimations.Add(alphanus);
+			boxAnimations.Add(boxAnimation);
 		}
 		
 		// One mission may be left unfinished: with 5 missions, 4 completed is enough. With 3 or

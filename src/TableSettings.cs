@@ -122,60 +122,60 @@ public class TableSettings{
 
     void BlendStyles(int col, int row)
     {
-        int maxColumn = 0;
-        int maxRow = 0;
+        int columnStyleIndex = 0;
+        int rowStyleIndex = 0;
         if (columnStyles.Count > 0)
-            maxColumn = Wrap(col, columnStyles.Count, columnStyleWrapping);
+            columnStyleIndex = Wrap(col, columnStyles.Count, columnStyleWrapping);
 
         if (rowStyles.Count > 0)
-            maxRow = Wrap(row, rowStyles.Count, rowStyleWrapping);
+            rowStyleIndex = Wrap(row, rowStyles.Count, rowStyleWrapping);
         
-        TableStyle x = TableStyle.defaultStyle;
-        TableStyle y = TableStyle.defaultStyle;
+        TableStyle columnStyle = TableStyle.defaultStyle;
+        TableStyle rowStyle = TableStyle.defaultStyle;
 
-        if (maxColumn < columnStyles.Count)
-            x = columnStyles[maxColumn];
+        if (columnStyleIndex < columnStyles.Count)
+            columnStyle = columnStyles[columnStyleIndex];
 
-        if (maxRow < rowStyles.Count)
-            y = rowStyles[maxRow];
+        if (rowStyleIndex < rowStyles.Count)
+            rowStyle = rowStyles[rowStyleIndex];
       
         // The column style wins over the row style for font, size and background. Alignment always
         // comes from the column style.
         styleBlend[col][row].wordWrap = true;
-        if (x.font != null)
+        if (columnStyle.font != null)
         {
-            styleBlend[col][row].font = x.font;
+            styleBlend[col][row].font = columnStyle.font;
         } 
-        else if (y.font != null)
+        else if (rowStyle.font != null)
         {
-            styleBlend[col][row].font = y.font;        
+            styleBlend[col][row].font = rowStyle.font;        
         }
 
-        if (x.fontSize != 0)
+        if (columnStyle.fontSize != 0)
         {
-            styleBlend[col][row].fontSize = x.fontSize;
+            styleBlend[col][row].fontSize = columnStyle.fontSize;
         }
-        else if (y.fontSize != 0)
+        else if (rowStyle.fontSize != 0)
         {
-            styleBlend[col][row].fontSize = y.fontSize;
+            styleBlend[col][row].fontSize = rowStyle.fontSize;
         }
 
-        if (x.background != null)
+        if (columnStyle.background != null)
         {
-            styleBlend[col][row].normal.background = x.background;
+            styleBlend[col][row].normal.background = columnStyle.background;
         }
-        else if (y.background != null)
+        else if (rowStyle.background != null)
         {
-            styleBlend[col][row].normal.background = y.background;
+            styleBlend[col][row].normal.background = rowStyle.background;
         }
-        styleBlend[col][row].alignment = x.textAlignment;
+        styleBlend[col][row].alignment = columnStyle.textAlignment;
 
         // Each colour is weighted by its own alpha, so the sum can go above 1. For example, white
         // at alpha 1 plus white at alpha 0.5 gives 1.5 per channel.
-        Color c = x.textColor * x.textColor.a + y.textColor * y.textColor.a;
-        c.a = Mathf.Max(x.textColor.a, y.textColor.a);
+        Color c = columnStyle.textColor * columnStyle.textColor.a + rowStyle.textColor * rowStyle.textColor.a;
+        c.a = Mathf.Max(columnStyle.textColor.a, rowStyle.textColor.a);
         styleBlend[col][row].normal.textColor = c;
-        styleBlend[col][row].contentOffset = (x.contentOffset + y.contentOffset) / 2;
+        styleBlend[col][row].contentOffset = (columnStyle.contentOffset + rowStyle.contentOffset) / 2;
 
     }
 
@@ -233,7 +233,7 @@ public class TableSettings{
         return new Rect(tl.x + shrinkRowPixels.x / 2, tl.y + shrinkRowPixels.y / 2, br.x - tl.x - shrinkRowPixels.x, br.y - tl.y - shrinkRowPixels.y);
     }
 
-    public GUIStyle GetSyle(int column, int row)
+    public GUIStyle GetStyle(int column, int row)
     {
         return styleBlend[column][row];
     }
