@@ -140,7 +140,7 @@ public class PauseMenu : MonoBehaviour {
 			GUI.color = Color.white * 0;
 			for (int i = 0; i < 3; i++) {
 				if (ButtonManager.Button("kennisButton" + (i + 1))) {
-					choice = (int)i;
+					choice = i;
 				}
 			}
 			GUI.color = old;
@@ -192,7 +192,7 @@ public class PauseMenu : MonoBehaviour {
 			char A = 'A';
 			for(int i = 0; i < 3; i++) {
 				// Builds kennisTagA, kennisTagB and kennisTagC from the loop index.
-				string nameA = "kennisTag" + (char)(A + (ushort)i);
+				string nameA = "kennisTag" + (char)(A + i);
 
 				if(currentQuestion.answers[i].correct) {
 					Master2D.Box("kennisRow" + (i + 1));

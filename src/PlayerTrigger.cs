@@ -52,13 +52,13 @@ public class PlayerTrigger : MonoBehaviour {
     /// </summary>
     void OnTriggerExit(Collider col) {
         if(col.tag == "Player") {
-            var other = (Vehicle)col.GetComponent(typeof(Vehicle));
+            var vehicle = (Vehicle)col.GetComponent(typeof(Vehicle));
             var detector = (RedLightDetector)col.GetComponent(typeof(RedLightDetector));
             // Store which way the signal is pointing
 
             detector.lastTrigger = this;
-            detector.leftOn = other.leftDirectionOn;
-            detector.rightOn = other.rightDirectionOn;
+            detector.leftOn = vehicle.leftDirectionOn;
+            detector.rightOn = vehicle.rightDirectionOn;
 
             // Check if redlights on
             detector.redLights.Clear();

@@ -17,7 +17,7 @@ public class PriorityIntersectionControl : EqualIntersection {
 
     protected void GeneratePriorities() {
         // Starts at the lowest possible dot.
-        float dotDot = -1.0f;
+        float bestDot = -1.0f;
 
         Vector3 pos = intersection.transform.position;
         for(int i = 0; i < affectedNavigationPoints.Length; i++) {
@@ -27,11 +27,11 @@ public class PriorityIntersectionControl : EqualIntersection {
                 Vector3 pos2 = affectedNavigationPoints[j].transform.position;
             
                 // The pair most nearly in line through the centre is chosen as the main road.
-                float tempDotDot = Vector3.Dot((pos-pos1).normalized, (pos2-pos).normalized);
-                if(tempDotDot > dotDot) {
+                float dot = Vector3.Dot((pos-pos1).normalized, (pos2-pos).normalized);
+                if(dot > bestDot) {
                     priorityA = affectedNavigationPoints[i];
                     priorityB = affectedNavigationPoints[j];
-                    dotDot = tempDotDot;
+                    bestDot = dot;
                 }
             }
         }

@@ -156,15 +156,14 @@ public class RectSplitter {
         // Bounding box of both, including any gap between them: (0,0,10,10) and (20,5,5,10) give
         // (0,0,25,15).
         Rect s = new Rect();
-        // aMax holds the larger right edge and bMax the larger bottom edge.
-        float aMax = Mathf.Max(a.x+a.width, b.x+b.width);
-        float bMax = Mathf.Max(a.y+a.height, b.y+b.height);
+        float xMax = Mathf.Max(a.x+a.width, b.x+b.width);
+        float yMax = Mathf.Max(a.y+a.height, b.y+b.height);
 
         s.x = Mathf.Min(a.x, b.x);
         s.y = Mathf.Min(a.y, b.y);
 
-        s.width = aMax - s.x;
-        s.height = bMax - s.y;
+        s.width = xMax - s.x;
+        s.height = yMax - s.y;
 
 
         return s;

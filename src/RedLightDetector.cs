@@ -9,12 +9,12 @@ public class RedLightDetector : MonoBehaviour {
     public bool leftOn;
     public bool rightOn;
     
-    private List<NavigationConnection> _rl;
+    private List<NavigationConnection> _redLights;
     public List<NavigationConnection> redLights { 
         get { 
-            if(_rl == null) 
-                _rl = new List<NavigationConnection>();
-            return _rl;
+            if(_redLights == null) 
+                _redLights = new List<NavigationConnection>();
+            return _redLights;
         } 
     }
 

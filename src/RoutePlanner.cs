@@ -163,16 +163,16 @@ public class Route
 	{
 		float inner;
 		// Converts km/h to m/s: 36 km/h times 5/18 is 10 m/s.
-		float kmhToMs = speed * (5f/18f);
-		var conn = CurrentNav(out inner, progress, kmhToMs);
+		float speedMps = speed * Constants.kmphToMps;
+		var conn = CurrentNav(out inner, progress, speedMps);
 		var curve = conn.curve;
 		float mod = CurveModifier(curve, conn.source.sourceNode.transform.position, inner);
 		if(mod < 1f)
 		{
-			kmhToMs *= mod;
+			speedMps *= mod;
 			// Position is recomputed with the reduced speed so the curve and inner value match the
 			// slowed step.
-			curve = CurrentNav(out inner, progress, kmhToMs).curve;
+			curve = CurrentNav(out inner, progress, speedMps).curve;
 		}
 		float newInner = inner;
 		if(precise)
@@ -183,7 +183,7 @@ public class Route
 		t.position = curve.Evaluate(newInner) + offset + Vector3.up * yOffset;
 		// progress advances as a fraction of route length, so it reaches 1 at the end of the
 		// route.
-		progress += (kmhToMs * Time.deltaTime / length);
+		progress += (speedMps * Time.deltaTime / length);
 
 		return progress;
 	}
@@ -230,7 +230,7 @@ public class RoutePlanner : MonoBehaviour
 				res = (NavigationConnection)Utils.PickRandom(ncl, odds);
 				break;
 			case PlanType.straightest:
-				float minAngle = -10;
+				float bestDot = -10;
 				var scope = ncl;
 				// When the choice enters a main entry from a non-entry point, candidates are
 				// replaced with connections leaving that entry point that start at each
@@ -251,14 +251,14 @@ public class RoutePlanner : MonoBehaviour
 				{
 					var conn = scope[i];
 					// Dot of end and start tangent directions; the highest value is the
-					// straightest connection. minAngle starts at -10, below any possible dot, so
+					// straightest connection. bestDot starts at -10, below any possible dot, so
 					// the first candidate always wins initially.
 					float t = Vector3.Dot((conn.endLocation - conn.endControl).normalized, (conn.startControl - conn.startLocation).normalized);
-					if(t > minAngle)
+					if(t > bestDot)
 					{
 						// The candidate that leads onto scope[i] (scope is ncl unless it was replaced above).
 						res = scope == ncl ? ncl[i] : ncl.Find(c => Utils.ApproximatelyEqual(c.endLocation, conn.startLocation));
-						minAngle = t;
+						bestDot = t;
 					}
 				}
 				break;
@@ -269,17 +269,17 @@ public class RoutePlanner : MonoBehaviour
 	Route GetRoute(NavigationConnection conn, int length, PlanType plan)
 	{
 		List<NavigationPoint> exceptionSet = new List<NavigationPoint>();
-		List<NavigationConnection> tmp;
+		List<NavigationConnection> candidates;
 		Route route = new Route();
 		route.Add(conn);
 		// Adds length connections after the first, so a route has length + 1 entries; throws if a
 		// dead end is reached first.
 		for(int i=0; i < length; i++)
 		{
-			tmp = FindAvailableConnections(conn, exceptionSet);
-			if(tmp.Count == 0)
+			candidates = FindAvailableConnections(conn, exceptionSet);
+			if(candidates.Count == 0)
 				throw new Exception("Error: cannot find path of length " + length + " for " + name);
-			conn = Pick(tmp, plan);
+			conn = Pick(candidates, plan);
 			route.Add(conn);
 		}
 		return route;
