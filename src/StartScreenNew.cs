@@ -60,15 +60,13 @@ public class StartScreenNew : MonoBehaviour {
 			yield break;
 		}
 
-		string webroot = Location.site;
-
-		WWW www = new WWW(webroot + musicName);
+		WWW www = new WWW(Location.site + musicName);
 		yield return www;
 
 		// The clip is stored and played when there is no error, and also when the error is set but
 		// a clip still came back.
 		if (www.error == null || www.oggVorbis != null) {
-			musicCache[musicName] = www.oggVorbis as AudioClip;
+			musicCache[musicName] = www.oggVorbis;
 			musicLinks[musicName] = AudioManager.PlayClip(musicCache[musicName], 1);
 		}
 	}

@@ -22,8 +22,7 @@ public class SubmitScore : MonoBehaviour
 			return EncryptedPrefs.Get("_pname", SubmitScore.nameStart);
 		}
 		set{
-			string ps = SubmitScore.playerName;
-			if(ps != value){
+			if(SubmitScore.playerName != value){
 				EncryptedPrefs.Set("_pname", value);
 			}
 		}
@@ -35,8 +34,7 @@ public class SubmitScore : MonoBehaviour
 			return EncryptedPrefs.Get("_email", SubmitScore.emailStart);
 		}
 		set{
-			string mail = this.email;
-			if(mail != value){
+			if(this.email != value){
 				EncryptedPrefs.Set("_email", value);
 			}
 		}
@@ -48,8 +46,7 @@ public class SubmitScore : MonoBehaviour
 			return EncryptedPrefs.Get("_slogan", SubmitScore.sloganStart);
 		}
 		set{
-			string slog = this.slogan;
-			if(slog != value){
+			if(this.slogan != value){
 				EncryptedPrefs.Set("_slogan", value);
 			}
 		}
@@ -89,14 +86,14 @@ public class SubmitScore : MonoBehaviour
 	
 	bool submitting = false;
 	string errorMessage = string.Empty;
-	string gezeik = string.Empty;
+	string debugLog = string.Empty;
 	
 	IEnumerator Submit(){
 		submitting = true;
 		Debug.Log("Starting coroutine 'Submit'...");
-		gezeik += "Start building...\n";
+		debugLog += "Start building...\n";
 		Debug.Log("Url = '" + Highscores.location + "'");
-		gezeik += "Url: '" + Highscores.location + "'\n";
+		debugLog += "Url: '" + Highscores.location + "'\n";
 		
 		string _username = playerName == nameStart? string.Empty: playerName;
 		string _score = GameOver.total.ToString();
@@ -110,11 +107,11 @@ public class SubmitScore : MonoBehaviour
 		Debug.Log("Slagzin  : " + _slagzin);
 		Debug.Log("MissionID: " + _missionID);
 		
-		gezeik += "UserName : " + _username + "\n";
-		gezeik += "Score    : " + _score + "\n";
-		gezeik += "Email    : " + _email + "\n";
-		gezeik += "Slagzin  : " + _slagzin + "\n";
-		gezeik += "MissionID: " + _missionID + "\n";
+		debugLog += "UserName : " + _username + "\n";
+		debugLog += "Score    : " + _score + "\n";
+		debugLog += "Email    : " + _email + "\n";
+		debugLog += "Slagzin  : " + _slagzin + "\n";
+		debugLog += "MissionID: " + _missionID + "\n";
 		
 		errorMessage = string.Empty;
 		
@@ -141,7 +138,7 @@ public class SubmitScore : MonoBehaviour
 		form.AddField("val", MakeHash(key, GameOver.total, _username));
 		form.AddField("missionid", _missionID);
 		Debug.Log("Submitting to '" + myurl + "'");
-		gezeik += "Submitting to '" + myurl + "'\n";
+		debugLog += "Submitting to '" + myurl + "'\n";
 		Application.ExternalCall("AlertResponse", "Submitting to '" + myurl + "'");
 	    
 		
@@ -161,8 +158,7 @@ public class SubmitScore : MonoBehaviour
 	
 	#pragma warning disable
 	string MakeHash(string key, float score, string playerName){
-		string val = Crypt(key + Mathf.FloorToInt(score).ToString() + playerName.Length.ToString());
-		return val;
+		return Crypt(key + Mathf.FloorToInt(score).ToString() + playerName.Length.ToString());
 	}
 	
 	string Crypt(string data){

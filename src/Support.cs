@@ -5,8 +5,6 @@ using System.Text;
 
 using UnityEngine;
 
-using GenericPersistentOutput = System.Collections.Generic.Dictionary<string, object>;
-
 public class Support {
 	
 	public enum Encryption { 
@@ -24,22 +22,22 @@ public class Support {
 	static MD5 md5;
 	
 	static byte[] GetCrypt(byte[] bytes, Encryption e) {
-		byte[] hashString = null;
+		byte[] hash = null;
 		switch(e) {
 		case Encryption.MD5:
 			if(md5 == null) {
 				md5 = MD5.Create();
 			}
-			hashString = md5.ComputeHash(bytes);
+			hash = md5.ComputeHash(bytes);
 			break;
 		case Encryption.SHA256:
 			if(sha == null) {
 				sha = new SHA256Managed();
 			}
-			hashString = sha.ComputeHash(bytes);
+			hash = sha.ComputeHash(bytes);
 			break;
 		}
-		return hashString;
+		return hash;
 	}
 	
 	public static string GetHash(string data) {
@@ -53,12 +51,12 @@ public class Support {
 				
 		// Encoding.Default depends on the platform, so non-ASCII input can hash differently on
 		// different machines.
-		byte[] hashString = GetCrypt(Encoding.Default.GetBytes(sb.ToString()), e);
+		byte[] hash = GetCrypt(Encoding.Default.GetBytes(sb.ToString()), e);
 		sb.Length = 0;
 		
 		// Lowercase hex with two characters per byte: SHA256 gives 64 characters and MD5 gives 32.
-		for (int i = 0; i < hashString.Length; i++)  {  
-			sb.Append(hashString[i].ToString("x2"));  
+		for (int i = 0; i < hash.Length; i++)  {  
+			sb.Append(hash[i].ToString("x2"));  
 		}  
 		return sb.ToString();
 	}
@@ -74,23 +72,23 @@ public class Support {
 		}
 	}
 	
-	public static string GetParameter(string s) {
-		return GetParameter(s, string.Empty);
+	public static string GetParameter(string name) {
+		return GetParameter(name, string.Empty);
 	}
-	public static string GetParameter(string s, string defaultValue) {
-		string[] s1 = Application.absoluteURL.Split('?');
-		if(s1.Length < 2) {
+	public static string GetParameter(string name, string defaultValue) {
+		string[] urlParts = Application.absoluteURL.Split('?');
+		if(urlParts.Length < 2) {
 			return defaultValue;
 		}
 		
-		string s2 = s1[1];
-		string[] s3 = s2.Split('&');
-		foreach(var s4 in s3) {
-			string[] s5 = s4.Split('=');
+		string query = urlParts[1];
+		string[] pairs = query.Split('&');
+		foreach(var pair in pairs) {
+			string[] keyValue = pair.Split('=');
 			// A pair containing a second '=' is ignored. The value is returned without URL
 			// decoding or trimming, and the first matching name wins.
-			if(s5.Length == 2 && s5[0].Trim() == s) {
-				return s5[1];
+			if(keyValue.Length == 2 && keyValue[0].Trim() == name) {
+				return keyValue[1];
 			}
 		}
 		return defaultValue;

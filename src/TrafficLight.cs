@@ -99,8 +99,8 @@ public class TrafficLight : MonoBehaviour {
             float ccwc = 0.0f;
             foreach(TrafficLightConnection dir in directions) {
                 for(int j = 0; j < 9; j++) { // 9 levels of quality
-                    float t0 = j / ((float)9); 
-                    float t1 = (j+1) / ((float)9);
+                    float t0 = j / 9f; 
+                    float t1 = (j+1) / 9f;
                     Gizmos.color = Color.Lerp(Color.blue, Color.yellow, t1);
                     Gizmos.DrawLine(dir.connection.curve.Evaluate(t0), dir.connection.curve.Evaluate(t1));
                 }

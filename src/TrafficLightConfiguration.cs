@@ -7,9 +7,9 @@ public class TrafficLightConfiguration {
     public TrafficLight[] on;
     public TrafficLight[] off;
     
-    public TrafficLightConfiguration(List<TrafficLight> o, List<TrafficLight> f) {
-        on = o.ToArray();
-        off = f.ToArray();
+    public TrafficLightConfiguration(List<TrafficLight> onLights, List<TrafficLight> offLights) {
+        on = onLights.ToArray();
+        off = offLights.ToArray();
     }
     
     /// <summary>

@@ -28,7 +28,7 @@ public class TrafficLightControl : TrafficControl
 
 	public TrafficLightConfiguration[] allConfigs;
 
-	private int lcnt = 0;
+	private int configIndex = 0;
 
 	// TL Implementation ---------------------
 
@@ -39,9 +39,9 @@ public class TrafficLightControl : TrafficControl
 	}
 
 	private void SwitchLights(){
-		allConfigs[lcnt].Apply();
+		allConfigs[configIndex].Apply();
 		// Wraps around, so with three configurations the order is 0, 1, 2, 0, ...
-		lcnt = (lcnt + 1) % allConfigs.Length;
+		configIndex = (configIndex + 1) % allConfigs.Length;
 	}
 
 	// TL-Generation -------------------------
@@ -79,9 +79,9 @@ public class TrafficLightControl : TrafficControl
 	private TrafficLight FindMatchingLight(TrafficLightConnection tlc){
 		foreach(TrafficLight tl in allLights) if(Matches(tl, tlc)) return tl;
 
-		TrafficLight temp = InstantiateLight(tlc.connection.source.transform.position, "Traffic Light " + allLights.Length);
-		temp.switchDuration = switchDuration;
-		return temp;
+		TrafficLight newLight = InstantiateLight(tlc.connection.source.transform.position, "Traffic Light " + allLights.Length);
+		newLight.switchDuration = switchDuration;
+		return newLight;
 	}
 
 	private void CombineConnections() {
@@ -132,12 +132,12 @@ public class TrafficLightControl : TrafficControl
 			foreach(TrafficLight tl in allLights) {
 				foreach(TrafficLightConnection tlc in tl.directions){
 					if (tlc.connection.source == p && tlc.counterClockWiseCount == tlv.positioning){
-						int result_int;
+						int lightNumber;
 						string[] split = tl.name.Split(' ');
 						// The number after the last space of the light name is what the visual
 						// later uses to find its light at runtime.
-						if(int.TryParse(split[split.Length - 1], out result_int)){
-							result.Add(new VisualConnectionPair(tlv, tlc, result_int));
+						if(int.TryParse(split[split.Length - 1], out lightNumber)){
+							result.Add(new VisualConnectionPair(tlv, tlc, lightNumber));
 						} else {
 							throw new Exception("Incorrect naming for traffic light: " + tl.name + " (name should end in a number)");
 						}
@@ -259,21 +259,20 @@ public class TrafficLightControl : TrafficControl
 		
 		List<TrafficLight> cl = new List<TrafficLight>(allLights);
 		while(cl.Count > 0){
-			List<TrafficLight> all = new List<TrafficLight>();
+			List<TrafficLight> green = new List<TrafficLight>();
 			List<TrafficLight> red = new List<TrafficLight>();
 			
-			all.Add(cl[cl.Count - 1]);
+			green.Add(cl[cl.Count - 1]);
 			cl.RemoveAt(cl.Count - 1);
 			
 			foreach(TrafficLight thisone in allLights) {
-				if(all[0] != thisone) {
-					// Despite its name, true means a conflict was found.
-					bool free = false;
-					foreach(TrafficLight x in all) free |= HaveConflict(thisone, x);
-					if(free) 
+				if(green[0] != thisone) {
+					bool conflict = false;
+					foreach(TrafficLight x in green) conflict |= HaveConflict(thisone, x);
+					if(conflict) 
 						red.Add(thisone);
 					else {
-						all.Add(thisone);
+						green.Add(thisone);
 						// A light may also appear in phases created later, since only lights added
 						// here leave cl; every light gets at least one phase.
 						cl.Remove(thisone);
@@ -281,7 +280,7 @@ public class TrafficLightControl : TrafficControl
 				}
 			}
 			
-			result.Add(new TrafficLightConfiguration(all, red));
+			result.Add(new TrafficLightConfiguration(green, red));
 		}
 		
 		allConfigs = result.ToArray();

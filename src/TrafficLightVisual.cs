@@ -29,10 +29,10 @@ public class TrafficLightVisual : MonoBehaviour {
 		// null and the next line throws.
 		foreach(Transform tl in control) {
 			string[] split = tl.name.Split(' ');
-			int result_int;
+			int lightNumber;
 			
-			if(int.TryParse(split[split.Length - 1], out result_int)) {
-				if(result_int == number) {
+			if(int.TryParse(split[split.Length - 1], out lightNumber)) {
+				if(lightNumber == number) {
 					target = (TrafficLight)tl.GetComponentInChildren(typeof(TrafficLight));
 				}
 			}

@@ -21,9 +21,9 @@ public class Violation {
 	/// text must parse as a number.
 	/// </summary>
 	private float GetFine(string key){
-		string test = TrafficViolations.translator.Translate(key);
-		if(test == key) return 0;
-		else return float.Parse(test);
+		string translated = TrafficViolations.translator.Translate(key);
+		if(translated == key) return 0;
+		else return float.Parse(translated);
 	}
 	
 	private void SetDataFor(ViolationType t, float num){
@@ -32,7 +32,7 @@ public class Violation {
 		// The limit is read when the violation is created, so a later change of limit does not
 		// affect it.
 		limit = MotorEngineControl.speedLimit;
-		string speed_limit = string.Empty;
+		string fineKey = string.Empty;
         switch(t) {
             case ViolationType.zebra:
                 description = "JE REED GEVAARLIJK OVER HET ZEBRAPAD!";
@@ -70,17 +70,17 @@ public class Violation {
                 // over becomes 22, penalty 44, fine key "speed_50_22" with a limit of 50.
                 num -= num > 100 ? 4 : 3;
                 penalty = 2f * num;
-                speed_limit = "speed_" + limit.ToString("F0") + "_" + num.ToString("F0");
-                fine = GetFine(speed_limit);
-                Debug.Log("Find fine for '" + speed_limit + "': " + fine);
+                fineKey = "speed_" + limit.ToString("F0") + "_" + num.ToString("F0");
+                fine = GetFine(fineKey);
+                Debug.Log("Find fine for '" + fineKey + "': " + fine);
                 description = "JE BENT GEFLITST EN REED " + num.ToString("F0") + " KM/U TE SNEL!";
                 break;
             case ViolationType.speedingHidden:
                  num -= num > 100 ? 4 : 3;
                 penalty = 2f * num;
-                speed_limit = "speed_" + limit.ToString("F0") + "_" + num.ToString("F0");
-                fine = GetFine(speed_limit);
-                Debug.Log("Find fine for '" + speed_limit + "': " + fine);
+                fineKey = "speed_" + limit.ToString("F0") + "_" + num.ToString("F0");
+                fine = GetFine(fineKey);
+                Debug.Log("Find fine for '" + fineKey + "': " + fine);
                 description = "JE BENT GEFLITST DOOR EEN MOBIELE BRIGADE EN REED " + num.ToString("F0") + " KM/U TE SNEL!";
                 break;
             case ViolationType.pedestrianCrossing:
@@ -133,7 +133,7 @@ public class TrafficViolations : MonoBehaviour, MissionListener {
 	}
 	
 	public void MissionComplete(string missionName) {
-		UnityEngine.Debug.Log("Mission complete!!!!");
+		Debug.Log("Mission complete!!!!");
 	}
 
     public float SumCurrent() {
@@ -164,7 +164,7 @@ public class TrafficViolations : MonoBehaviour, MissionListener {
 		
 		string message = string.Empty;
 		float time = 2.6f;
-		base.GetComponent<MotorEngineControl>().disableControls = true;
+		GetComponent<MotorEngineControl>().disableControls = true;
 		
 		switch(tag) {
 		case "Car": message = "JE HEBT EEN ZWARE BOTSING VEROORZAAKT!"; break;
