@@ -295,7 +295,7 @@ public class Utils
     /// <param name="a">System.Array from which to select</param>
     /// <param name="odds">Array of odds (must match items count)</param>
     /// <returns>Random object in IList</returns>
-    public static object PickRandom(System.Collections.IList a, List<float> odds)
+    public static object PickRandom(IList a, List<float> odds)
     {
         if (a == null || a.Count == 0 || a.Count != odds.Count)
             return null;
@@ -321,7 +321,7 @@ public class Utils
     /// </summary>
     /// <param name="al">IList from which to select</param>
     /// <returns>Random object in IList</returns>
-    public static object PickRandom(System.Collections.IList al)
+    public static object PickRandom(IList al)
     {
         if (al == null || al.Count == 0)
             return null;
@@ -350,7 +350,7 @@ public class Utils
     /// </summary>
     /// <param name="al">IList from which to select</param>
     /// <returns>Random object in IList</returns>
-    public static object PickRandomAndRemove(System.Collections.IList al)
+    public static object PickRandomAndRemove(IList al)
     {
         if (al == null || al.Count == 0)
             return null;
@@ -1017,7 +1017,7 @@ public class Utils
         }
     }
 
-    public static System.Collections.IEnumerator MultiRendererFade(Renderer[] rens, float duration, float destinationAlpha)
+    public static IEnumerator MultiRendererFade(Renderer[] rens, float duration, float destinationAlpha)
     {
         Color[] src = new Color[rens.Length];
         Color[] tgt = new Color[rens.Length];
@@ -1046,7 +1046,7 @@ public class Utils
     {
         return Coroutines.Run(LoadSceneImpl(scene));
     }
-    private static System.Collections.IEnumerator LoadSceneImpl(string scene)
+    private static IEnumerator LoadSceneImpl(string scene)
     {
         // This waits until a streamed level's data is available before loading it.
         while (!Application.CanStreamedLevelBeLoaded(scene))
@@ -1060,7 +1060,7 @@ public class Utils
     {
         return Coroutines.Run(LoadSceneImpl(scene));
     }
-    private static System.Collections.IEnumerator LoadSceneImpl(int scene)
+    private static IEnumerator LoadSceneImpl(int scene)
     {
         while (!Application.CanStreamedLevelBeLoaded(scene))
         {
@@ -1347,7 +1347,7 @@ public class Utils
         dest.position = reflectedPos;
     }
 
-    static void FindRecursive(System.Type type, Transform tra, System.Collections.ArrayList ret)
+    static void FindRecursive(System.Type type, Transform tra, ArrayList ret)
     {
         Component com = tra.GetComponent(type);
         if (com != null)
@@ -1362,7 +1362,7 @@ public class Utils
 
     public static Component[] FindComponentsInPrefab(GameObject prefab, System.Type t)
     {
-        System.Collections.ArrayList ret = new System.Collections.ArrayList();
+        ArrayList ret = new ArrayList();
         FindRecursive(t, prefab.transform, ret);
         // ArrayList.ToArray(t) builds an array of type t, so the Component[] cast holds for
         // component types.

@@ -43,14 +43,14 @@ public class MotorEngineControl : MonoBehaviour, Vehicle
 	public Vector3 centerOfGravity = new Vector3(0.0f, -0.78f, 0.0f);
 	
 	/// Direction state
-	private float _cur = 0.0f;
+	private float _currentSpeed = 0.0f;
 	private bool _rightOn = false;
 	private bool _leftOn = false;
 	private bool _braking = false;
 
 	public float currentSpeed
 	{
-		get { return _cur; }
+		get { return _currentSpeed; }
 	}
 	
 	public float currentBrakeDistance
@@ -125,22 +125,22 @@ public class MotorEngineControl : MonoBehaviour, Vehicle
 		get { return Vector3.Dot(transform.forward, rigidbody.velocity) < 0; }
 	}
 	
-	int _lfr = -1;
-	float _cgsp = 0f;
+	int _groundSpeedFrame = -1;
+	float _currentGroundSpeed = 0f;
 	public float currentGroundSpeed
 	{
 		get
 		{
 			// Cached per frame so repeated reads in one frame compute the horizontal speed once.
-			if (_lfr != Time.frameCount)
+			if (_groundSpeedFrame != Time.frameCount)
 			{
-				_lfr = Time.frameCount;
+				_groundSpeedFrame = Time.frameCount;
 				Vector3 vel = rigidbody.velocity;
 				vel.y = 0f;
-				_cgsp = vel.magnitude;
+				_currentGroundSpeed = vel.magnitude;
 			}
 			
-			return _cgsp;
+			return _currentGroundSpeed;
 		}
 	}
 
@@ -257,7 +257,7 @@ public class MotorEngineControl : MonoBehaviour, Vehicle
 		var reversing = Vector3.Dot(vel, transform.forward) < 0f;
 	
 		// With controls disabled the input opposes the current motion so the car comes to a stop.
-		if (disableControls == true)
+		if (disableControls)
 		{
 			steeringInput = 0.0f;
 			motorInput = 0.0f;
@@ -405,7 +405,7 @@ public class MotorEngineControl : MonoBehaviour, Vehicle
 		
 		// Velocity in m/s times 3.6 gives km/h, the unit used for speed limits and the sound
 		// thresholds.
-		_cur = rigidbody.velocity.magnitude * 3.6f;
+		_currentSpeed = rigidbody.velocity.magnitude * Constants.mpsToKmph;
 	}
 }
 #endregion
@@ -549,9 +549,9 @@ public class SoundEffectsPlayer : MonoBehaviour
 	{
 		// Either indicator drives the same sound, which is only touched when the combined state
 		// changes.
-		var isLeftOn = engine.rightDirectionOn || engine.leftDirectionOn;
-		if (indicatorSoundOn != isLeftOn) {
-			indicatorSoundOn = isLeftOn;
+		var anyIndicatorOn = engine.rightDirectionOn || engine.leftDirectionOn;
+		if (indicatorSoundOn != anyIndicatorOn) {
+			indicatorSoundOn = anyIndicatorOn;
 			SetDirectionAudio(indicatorSoundOn);
 		}
 		
@@ -574,12 +574,12 @@ public class SoundEffectsPlayer : MonoBehaviour
 			}
 		}
 
-		var gs = engine.currentSpeed;
+		var speed = engine.currentSpeed;
 		if (brakeSrc == null)
 		{
 			// The brake sound starts above 45 km/h whenever the vertical input is below zero, and
 			// stops once the input is back at zero or more.
-			if (gs > 45f && Input.GetAxis("Vertical") < 0f)
+			if (speed > 45f && Input.GetAxis("Vertical") < 0f)
 			{
 				brakeSrc = AudioManager.PlayClip(brakeSound, 0.7f, transform);
 				brakeSrc.priority = 1;
@@ -597,19 +597,19 @@ public class SoundEffectsPlayer : MonoBehaviour
 		}
 		
 		if (engineSrc != null)
-			AudioManager.SetVolumeFor(engineSrc, Mathf.Lerp(0f, noiseFactor, (gs - stationarySwitchSpeed) / stationarySwitchRange));
+			AudioManager.SetVolumeFor(engineSrc, Mathf.Lerp(0f, noiseFactor, (speed - stationarySwitchSpeed) / stationarySwitchRange));
 		
 		if (pitcherSrc != null)
 		{
-			AudioManager.SetVolumeFor(pitcherSrc, Mathf.Lerp(0f, noiseFactor, (gs - stationarySwitchSpeed) / stationarySwitchRange));
+			AudioManager.SetVolumeFor(pitcherSrc, Mathf.Lerp(0f, noiseFactor, (speed - stationarySwitchSpeed) / stationarySwitchRange));
 			
 			// Pitch rises 0.45 per 100 km/h from 0.6, dropping at 40, 60 and 80 km/h to mimic gear
 			// changes; at 50 km/h it is 0.6+0.225-0.05 = 0.775.
-			pitcherSrc.pitch = 0.6f + (gs / 100f) * 0.45f + GearOffset(gs);
+			pitcherSrc.pitch = 0.6f + (speed / 100f) * 0.45f + GearOffset(speed);
 		}
 
 		if (stationarySrc != null)
-			AudioManager.SetVolumeFor(stationarySrc, Mathf.Lerp(noiseFactor, 0f, (gs - stationarySwitchSpeed) / stationarySwitchRange));
+			AudioManager.SetVolumeFor(stationarySrc, Mathf.Lerp(noiseFactor, 0f, (speed - stationarySwitchSpeed) / stationarySwitchRange));
 	}
 }
 
@@ -816,12 +816,12 @@ public class WheelControl : MonoBehaviour
 	void Start ()
 	{
 		MeshFilter mf = (MeshFilter)graphic.GetComponent(typeof(MeshFilter));
-		Vector3 v1 = new Vector3(mf.sharedMesh.bounds.extents.x, 0, 0);
-		v1 = graphic.transform.TransformPoint(v1);
+		Vector3 edgePoint = new Vector3(mf.sharedMesh.bounds.extents.x, 0, 0);
+		edgePoint = graphic.transform.TransformPoint(edgePoint);
 		
-		Vector3 v0 = graphic.transform.TransformPoint(Vector3.zero);
+		Vector3 centerPoint = graphic.transform.TransformPoint(Vector3.zero);
 		
-        wheelWidth = (v1 - v0).magnitude;
+        wheelWidth = (edgePoint - centerPoint).magnitude;
 	}
 	
 	public void Setup(WheelSettings ws)
@@ -858,7 +858,7 @@ public class WheelControl : MonoBehaviour
 			
 			Vector3 velocityTireBased = trans.InverseTransformDirection(pointVelocity);
 			Vector3 velSide = trans.TransformDirection(new Vector3(velocityTireBased.x, 0, 0));
-			Vector3 velFoward = trans.TransformDirection(new Vector3(0, velocityTireBased.y, 0));
+			Vector3 velVertical = trans.TransformDirection(new Vector3(0, velocityTireBased.y, 0));
 			
 			// Compression is 1 at the wheel origin and 0 at full ray length; a hit at half the
 			// range gives 0.5.
@@ -867,10 +867,10 @@ public class WheelControl : MonoBehaviour
 			//COMBINE THE SUSPENSION FORCE, WITH THE DAMPING FORCE OF THE CAR AND ITS ANGULAR VELOCITY
 			Vector3 suspensionForce = -down * compression * settings.suspensionForce;
 			Vector3 sideForce = velSide * -settings.sidewaysDamp;
-			Vector3 dampingForce = velFoward * -settings.suspensionDamp;
+			Vector3 dampingForce = velVertical * -settings.suspensionDamp;
 
 			//COMPUTE THE FRICTION OF THE WHEEL COLLISION BASED ON THE CAR'S GROUND FORCE, FORWARD DAMPING, AND VELOCITY RELATIVE TO THE WHEEL VELOCITY
-			float v1 = velocityTireBased.z - rotationSpeed;
+			float slipSpeed = velocityTireBased.z - rotationSpeed;
 			
 			float currentForwardFriction = Mathf.Lerp(settings.forwardFriction, settings.forwardSlipFriction, forwardSlip * forwardSlip);
 			currentForwardFriction = Mathf.Lerp(currentForwardFriction, currentForwardFriction * compression, settings.compressionFrictionFactor);
@@ -878,21 +878,21 @@ public class WheelControl : MonoBehaviour
 			// smoothing of zero would divide by zero.
 			usedForwardFriction = Mathf.Lerp(usedForwardFriction, currentForwardFriction, Time.fixedDeltaTime / settings.frictionSmoothing);
 
-			Vector3 wheelFrictionForce = trans.TransformDirection(new Vector3(0, 0, -v1)) * usedForwardFriction;
-			forwardSlip = Mathf.Lerp(wheelFrictionForce.magnitude / settings.forwardSlipForce, v1 / settings.forwardSlipVelocity, settings.forwardStiffnessFactor);
+			Vector3 wheelFrictionForce = trans.TransformDirection(new Vector3(0, 0, -slipSpeed)) * usedForwardFriction;
+			forwardSlip = Mathf.Lerp(wheelFrictionForce.magnitude / settings.forwardSlipForce, slipSpeed / settings.forwardSlipVelocity, settings.forwardStiffnessFactor);
 			
-			float v2 = velocityTireBased.x;
+			float sidewaysSpeed = velocityTireBased.x;
 			
 			float currentSidewaysFriction = Mathf.Lerp(settings.sidewaysFriction, settings.sidewaysSlipFriction, sideSlip * sideSlip);
 			currentSidewaysFriction = Mathf.Lerp(currentSidewaysFriction, currentSidewaysFriction * compression, settings.compressionFrictionFactor);
 			usedSideFriction = Mathf.Lerp(usedSideFriction, currentSidewaysFriction, Time.fixedDeltaTime / settings.frictionSmoothing);
 
-			Vector3 sideFrictionForce = trans.TransformDirection(new Vector3(-v2,0,0)) * usedSideFriction;
-			sideSlip = Mathf.Lerp(sideFrictionForce.magnitude / settings.sidewaysSlipForce, v2 / settings.sidewaysSlipVelocity, settings.sidewaysStiffnessFactor);
+			Vector3 sideFrictionForce = trans.TransformDirection(new Vector3(-sidewaysSpeed,0,0)) * usedSideFriction;
+			sideSlip = Mathf.Lerp(sideFrictionForce.magnitude / settings.sidewaysSlipForce, sidewaysSpeed / settings.sidewaysSlipVelocity, settings.sidewaysStiffnessFactor);
 			
-			Vector3 gsp = parent.velocity;
-			gsp.y = 0f;
-			_currentGroundSpeed = gsp.magnitude;
+			Vector3 groundVelocity = parent.velocity;
+			groundVelocity.y = 0f;
+			_currentGroundSpeed = groundVelocity.magnitude;
 			
 			Vector3 downForce = down * currentGroundSpeed * settings.downForce;
 			
@@ -933,11 +933,11 @@ public class WheelControl : MonoBehaviour
 			{
 				// Undriven wheels take up the ground speed difference directly, so they roll
 				// freely.
-				rotationSpeed += v1;
+				rotationSpeed += slipSpeed;
 			}
 			else
 			{	
-				_motorFeedback = v1 * usedForwardFriction * Time.fixedDeltaTime;
+				_motorFeedback = slipSpeed * usedForwardFriction * Time.fixedDeltaTime;
 			}
 			
 			if(!settings.lockGraphics) 
@@ -950,7 +950,7 @@ public class WheelControl : MonoBehaviour
 			
 			if(settings.rotateWheelGraphics) 
 			{
-				float rotationRate = 360.0f * (v1 / wheelCircumference);
+				float rotationRate = 360.0f * (slipSpeed / wheelCircumference);
 				graphic.transform.Rotate(rotationRate * Time.fixedDeltaTime, 0 , 0);
 			}
 			
@@ -988,7 +988,7 @@ public class CameraAutoOffAxis : MonoBehaviour
 	private float asp;
 	private float fv;
 	private Matrix4x4 proj;
-	private Matrix4x4 me;
+	private Matrix4x4 offAxisMatrix;
 
 	void Start ()
 	{
@@ -1013,15 +1013,14 @@ public class CameraAutoOffAxis : MonoBehaviour
         orig.top    *= ymax;
         orig.bottom *= y;
 		
-		var me = Utils.GetFrustumMatrix(orig);
+		offAxisMatrix = Utils.GetFrustumMatrix(orig);
 		proj = camera.projectionMatrix;
-		this.me = me;
 		asp = camera.aspect;
 		fv = camera.fieldOfView;
 	}
 	
 	void OnGUI()
 	{
-		GUI.Box(new Rect(100, 100, 400, 200), proj + "\n" + me + "\n" + asp + "\n" + ((float)Screen.width / (float)Screen.height) + "\n" + fv);
+		GUI.Box(new Rect(100, 100, 400, 200), proj + "\n" + offAxisMatrix + "\n" + asp + "\n" + ((float)Screen.width / (float)Screen.height) + "\n" + fv);
 	}
 }

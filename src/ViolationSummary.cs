@@ -50,7 +50,7 @@ public class ViolationSummary
 				post = "rechts ingehaald";
 				break;
 			case ViolationType.bonus:
-				if(v.penalty == -25f)
+				if(v.penalty == -GameOver.cleanSheetBonus)
 					pre = "Je hebt foutloos gereden!";
 				else
 					pre = "Je had de kennisvraag goed!";

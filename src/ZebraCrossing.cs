@@ -39,30 +39,30 @@ public class ZebraCrossing : TrafficControl
 
     private void DeleteLines() { Utils.ImmediateDestroyChildren(this.transform, delegate(Transform t) { return t.name.StartsWith(zebraName) || t.name.StartsWith(pedestrianName); }); }
 
-	private void CreateZebraTrigger(Vector3 forward, float posOffset, float widthOffset, TrafficLight l) {
+	private void CreateZebraTrigger(Vector3 forward, float posOffset, float widthOffset, TrafficLight trafficLight) {
 		Vector3 rightoff = Vector3.Cross(forward, Vector3.up);
-		GameObject zt = (GameObject)Instantiate(zebraTriggerPrefab, intersection.transform.position + rightoff * posOffset, Quaternion.LookRotation(forward));
-		zt.transform.parent = this.transform;
-		zt.name = "Zebra Lines (Trigger)";
-		BoxCollider bb = (BoxCollider)zt.collider;
-		bb.size = new Vector3(widthOffset, bb.size.y, bb.size.z);
-		ZebraTrigger zz = zt.GetComponent<ZebraTrigger>();
-		zz.trafficLight = l;
+		GameObject triggerObject = (GameObject)Instantiate(zebraTriggerPrefab, intersection.transform.position + rightoff * posOffset, Quaternion.LookRotation(forward));
+		triggerObject.transform.parent = this.transform;
+		triggerObject.name = "Zebra Lines (Trigger)";
+		BoxCollider box = (BoxCollider)triggerObject.collider;
+		box.size = new Vector3(widthOffset, box.size.y, box.size.z);
+		ZebraTrigger trigger = triggerObject.GetComponent<ZebraTrigger>();
+		trigger.trafficLight = trafficLight;
 	}
     
     private void CreateLights() {
-        List<TrafficLightConnection> jcl = ConstructConnections();
+        List<TrafficLightConnection> connections = ConstructConnections();
 		// Needs at least two connections; Initialize enforces exactly two entry points.
-		Vector3 firstpos = jcl[0].connection.source.transform.position;
-		Vector3 secondpos = jcl[1].connection.source.transform.position;
+		Vector3 firstpos = connections[0].connection.source.transform.position;
+		Vector3 secondpos = connections[1].connection.source.transform.position;
 		TrafficLight firstLight = InstantiateLight(firstpos, "Traffic Light " + allLights.Length);
-		firstLight.Add(jcl[0]);
+		firstLight.Add(connections[0]);
 		// Zero switch duration, so these lights change without an intermediate phase.
 		firstLight.switchDuration = 0;
 		firstLight.visible = true;
 		
 		TrafficLight secondLight = InstantiateLight(secondpos, "Traffic Light " + allLights.Length);
-		secondLight.Add(jcl[1]);
+		secondLight.Add(connections[1]);
 		secondLight.switchDuration = 0;
 		secondLight.visible = true;
 		
