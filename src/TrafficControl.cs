@@ -20,19 +20,19 @@ public abstract class TrafficControl : MonoBehaviour {
     /// Cached across all crossings and cleared on level load, so lights made after the first lookup
     /// are missed until then.
     /// </summary>
-    private static TrafficLight[] _gl = null;
+    private static TrafficLight[] _globalLights = null;
     private static TrafficLight[] globalLights {
         get {
-            if(_gl == null)
-                _gl = Utils.GetComponentsWithTag<TrafficLight>().ToArray();
-            return _gl;
+            if(_globalLights == null)
+                _globalLights = Utils.GetComponentsWithTag<TrafficLight>().ToArray();
+            return _globalLights;
         }
     }
 
     public ViolationType defaultViolationType = ViolationType.redLight;
 
     private void OnLevelWasLoaded() {
-        _gl = null; // Reset the global lights list
+        _globalLights = null; // Reset the global lights list
     }
 
     // Get traffic light for a connection
